@@ -1,0 +1,29 @@
+namespace MarketDll
+{
+    partial class UserControl2
+    {
+        private System.ComponentModel.IContainer components = null;
+        private CefSharp.WinForms.ChromiumWebBrowser webBrowser1;
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            this.SuspendLayout();
+            this.AutoScaleDimensions = new System.Drawing.SizeF(8F, 15F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(25)))), ((int)(((byte)(27)))), ((int)(((byte)(31)))));
+            this.Margin = new System.Windows.Forms.Padding(0);
+            this.Name = "UserControl2";
+            this.Size = new System.Drawing.Size(1089, 531);
+            this.ResumeLayout(false);
+        }
+    }
+}

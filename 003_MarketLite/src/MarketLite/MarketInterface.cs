@@ -1,0 +1,54 @@
+using Com.Syvilor.Ftd.Fields;
+
+namespace MarketLite
+{
+    public delegate void Rsp_KData(FtdcRspQryKDataField kdata);
+    public delegate void Rsp_TimeLine(FtdcRspQryTimeLineField tdata);
+    public delegate void Rtn_MarketData(FtdcDepthMarketDataField marketdata);
+    
+    /// <summary>
+    /// Host and port for the link; ModifyConfig replaces it and reconnects.
+    /// </summary>
+    public struct stGlobalSetting
+    {
+        public string sIP;
+        public int iPort;
+    }
+
+    public struct stInstrument
+    {
+        public string syscode;
+        public string name;
+    }
+
+    /// <summary>
+    /// Callbacks for decoded candlestick replies, intraday replies and pushed quotes.
+    /// </summary>
+    public struct stRtnFuns
+    {
+        public Rsp_KData rsp_KData;
+        public Rsp_TimeLine rsp_TimeLine;
+        public Rtn_MarketData rtn_MarketData;
+    }
+}
+namespace MarketLite.Network
+{
+    /// <summary>
+    /// Values are the numbers sent on the wire and are not in interval order.
+    /// </summary>
+    public enum eKDataType
+    {
+        KDATATYPE_ONE_MIN = 19,
+        KDATATYPE_FIVE_MIN = 10,
+        KDATATYPE_ONE_HOUR = 11,
+        KDATATYPE_ONE_DAY = 12,
+        KDATATYPE_ONE_WEEK = 13,
+        KDATATYPE_ONE_MONTH = 14
+    }
+
+    public struct stQryDataRecord
+    {
+        public string instrument;
+        public int ktype;
+    }
+}
