@@ -43,7 +43,25 @@ namespace MarketLite.Network
         KDATATYPE_ONE_HOUR = 11,
         KDATATYPE_ONE_DAY = 12,
         KDATATYPE_ONE_WEEK = 13,
-        KDATATYPE_ONE_MONTH = 14
+        KDATATYPE_ONE_MONTH = 14,
+        // CombCondApp's names for the same periods; 'minute' levels read the 5-minute series.
+        KDATA_COMBMINUTE = KDATATYPE_FIVE_MIN,
+        KDATA_COMBFIVEMINUTE = KDATATYPE_FIVE_MIN,
+        KDATA_COMBSIXTYMINUTE = KDATATYPE_ONE_HOUR,
+        KDATA_COMBDAY = KDATATYPE_ONE_DAY,
+        KDATA_COMBWEEK = KDATATYPE_ONE_WEEK,
+        KDATA_COMBMONTH = KDATATYPE_ONE_MONTH,
+        KTYPE_TradeMinute1 = KDATATYPE_ONE_MIN,
+        KTYPE_TradeMinute = KDATATYPE_FIVE_MIN,
+        KTYPE_TradeMinute60 = KDATATYPE_ONE_HOUR,
+        KTYPE_TradeDaily = KDATATYPE_ONE_DAY,
+        KTYPE_TradeWeekly = KDATATYPE_ONE_WEEK,
+        KTYPE_TradeMonthly = KDATATYPE_ONE_MONTH,
+        // Multi-day timelines, which no candle series keeps.
+        KTYPE_Mday1 = 1,
+        KTYPE_Mday2 = 2,
+        KTYPE_Mday3 = 3,
+        KTYPE_Mday4 = 4
     }
 
     public struct stQryDataRecord

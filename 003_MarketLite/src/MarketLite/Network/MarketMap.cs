@@ -1,14 +1,13 @@
 using Com.Syvilor.Ftd.Fields;
-using MarketDll.Library;
 using System.Collections.Generic;
 
-namespace MarketDll.Network
+namespace MarketLite.Network
 {
     /// <summary>
     /// Snapshot cache keyed by string; values are cloned on the way in and on the way out, so
     /// callers never share an instance with the cache.
     /// </summary>
-    class MarketMap
+    public class MarketMap
     {
         private Dictionary<string, FtdcDepthMarketDataField> m_map = new Dictionary<string, FtdcDepthMarketDataField>();
 
