@@ -1,4 +1,5 @@
 using MarketDll.Entity;
+using stInstrument = MarketLite.stInstrument;
 using Service;
 using System;
 using System.Collections.Generic;

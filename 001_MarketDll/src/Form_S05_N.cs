@@ -134,7 +134,7 @@ namespace MarketDll
                 List<TradeMarkItem> list_tmitem = new List<TradeMarkItem>();
                 // Trades already recorded go to the page in one call before the live subscription,
                 // which then delivers further trades through Triggerfun_TradeMark.
-                m_OrderMark.Get_Trade(m_para.sInstrumentID, m_para.sCombOrderID, out list_tmitem);
+                m_OrderMark.Get_Trade(m_para.sInstrumentID, m_para.sCombOrderID, ref list_tmitem);
                 if (list_tmitem.Count > 0)
                 {
                     StringBuilder sbTime = new StringBuilder();
@@ -360,7 +360,7 @@ namespace MarketDll
 
             // Stays empty if the lookup fails, and the page then receives ''.
             string preClosePrice = "";
-            if ( !GCommon.BaseData_GetStockPreClosePrice(para.sInstrumentID, out preClosePrice))
+            if ( !GCommon.BaseData_GetStockPreClosePrice(para.sInstrumentID, ref preClosePrice))
             {
                 LOG("GetStockPreClosePrice Error!");
             }

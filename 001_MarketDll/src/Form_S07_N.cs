@@ -127,7 +127,7 @@ namespace MarketDll
                 List<TradeMarkItem> list_tmitem = new List<TradeMarkItem>();
                 // Recorded trades are pushed in one call first; the subscription below then
                 // delivers new trades through Triggerfun_TradeMark.
-                m_OrderMark.Get_Trade(m_para.sInstrumentID, m_para.sCombOrderID, out list_tmitem);
+                m_OrderMark.Get_Trade(m_para.sInstrumentID, m_para.sCombOrderID, ref list_tmitem);
                 if (list_tmitem.Count > 0)
                 {
                     StringBuilder sbTime = new StringBuilder();
@@ -345,7 +345,7 @@ namespace MarketDll
 
             // Stays empty when the lookup fails, and the page receives ''.
             string preClosePrice= "";
-            if (!GCommon.BaseData_GetStockPreClosePrice(para.sInstrumentID,out preClosePrice))
+            if (!GCommon.BaseData_GetStockPreClosePrice(para.sInstrumentID,ref preClosePrice))
             {
                 LOG("GetStockPreClosePrice Error!");
             }

@@ -17,6 +17,7 @@ using MarketDll.Library.APIStockStruct;
 using MarketDll.Library.APICreditStructs;
 using MarketDll.Library.APIFutureStruct;
 using MarketDll.Library.APIOptionStruct;
+using Service;
 
 
 namespace MarketDll

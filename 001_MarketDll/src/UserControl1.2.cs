@@ -1,5 +1,6 @@
 using CefSharp.WinForms;
 using MarketDll.Network;
+using MarketLite.Network;
 using MarketDll.ServiceProto;
 using System;
 using System.Collections.Generic;

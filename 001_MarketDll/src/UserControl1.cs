@@ -1,6 +1,8 @@
 using CefSharp;
 using CefSharp.WinForms;
 using MarketDll.Network;
+using MarketLite.Network;
+using Service;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

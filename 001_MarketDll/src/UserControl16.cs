@@ -2,6 +2,7 @@ using Com.Syvilor.Ftd.Fields;
 using CefSharp;
 using CefSharp.WinForms;
 using MarketDll.Network;
+using MarketLite.Network;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using MarketDll.Network;
+using MarketLite.Network;
 using CefSharp;
 using CefSharp.WinForms;
 using System.Web;

@@ -1,5 +1,6 @@
 using CefSharp;
 using MarketDll;
+using MarketLite.Network;
 using System;
 using System.Collections.Generic;
 using System.Linq;

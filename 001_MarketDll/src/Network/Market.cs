@@ -1,5 +1,6 @@
 using Com.Syvilor.Ftd.Fields;
 using Google.Protobuf;
+using MarketLite.Network;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;

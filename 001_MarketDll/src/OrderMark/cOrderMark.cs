@@ -4,6 +4,10 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Linq;
 using static MarketDll.Library.APIDLLStruct;
+using APIStockStruct = MarketDll.Library.APIStockStruct;
+using APICreditStructs = MarketDll.Library.APICreditStructs;
+using APIFutureStruct = MarketDll.Library.APIFutureStruct;
+using APIOptionStruct = MarketDll.Library.APIOptionStruct;
 
 
 

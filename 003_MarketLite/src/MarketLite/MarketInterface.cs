@@ -44,6 +44,7 @@ namespace MarketLite.Network
         KDATATYPE_ONE_DAY = 12,
         KDATATYPE_ONE_WEEK = 13,
         KDATATYPE_ONE_MONTH = 14,
+        KDATATYPE_DAY = KDATATYPE_ONE_MIN, // MarketDll's grid back-test: the days' one-minute candles it walks
         // CombCondApp's names for the same periods; 'minute' levels read the 5-minute series.
         KDATA_COMBMINUTE = KDATATYPE_FIVE_MIN,
         KDATA_COMBFIVEMINUTE = KDATATYPE_FIVE_MIN,
