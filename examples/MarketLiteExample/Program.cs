@@ -47,10 +47,10 @@ namespace MarketLiteExample
 
             market.Subscribe_K("600000.SH", eKDataType.KDATATYPE_ONE_DAY, -20);
             Thread.Sleep(1000);
-            long now = GCommon.GetTimeStamp();
-            market.Subscribe_K("rb2605", eKDataType.KDATATYPE_FIVE_MIN, now - 3L * 24 * 3600 * 1000, now);
+            int y = int.Parse(day.Substring(0, 4)), m = int.Parse(day.Substring(4, 2)), d = int.Parse(day.Substring(6, 2));
+            market.Subscribe_K("000001.SZ", eKDataType.KDATATYPE_FIVE_MIN, GCommon.GetTimeStamp_BJ(y, m, d, 9, 30, 0, 0), GCommon.GetTimeStamp_BJ(y, m, d, 15, 0, 0, 0));
             Thread.Sleep(1000);
-            market.Subscribe_K("000001.SZ", eKDataType.KDATATYPE_ONE_DAY, DateTime.UtcNow.AddDays(-30).ToString("yyyyMMdd"), day);
+            market.Subscribe_K("rb2605", eKDataType.KDATATYPE_ONE_DAY, DateTime.UtcNow.AddHours(8).AddDays(-10).ToString("yyyyMMdd"), day);
             Thread.Sleep(1000);
             market.Subscribe_TodayMHistory("600000.SH");
             Thread.Sleep(1000);
