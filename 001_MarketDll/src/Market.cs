@@ -150,7 +150,8 @@ namespace MarketDll
             Rtn_GT_CopyParameter rtn_GTFuture_CopyParameter,
             Rtn_Market_SubPosition rtn_Market_SubPosition, Rtn_Market_UnSubPosition rtn_Market_UnSubPosition,
             Rtn_JRRL_SendMsg rtn_JRRLSendMsg, Rtn_Market_CQCReq rtn_Market_CQCReq,
-            Rtn_HLX_SendMsg rtn_HLX_SendMsg, Rtn_HLX2_SendMsg rtn_HLX2_SendMsg, Rtn_HLX3_SendMsg rtn_HLX3_SendMsg)
+            Rtn_HLX_SendMsg rtn_HLX_SendMsg, Rtn_HLX2_SendMsg rtn_HLX2_SendMsg, Rtn_HLX3_SendMsg rtn_HLX3_SendMsg,
+            Rtn_S07_UptTWAPOrderVolumeDetail rtn_s07_upttwapvolume = null)
         {
             // Init may succeed only once per instance; a second call logs and returns false and
             // leaves the first configuration and callbacks in place.
@@ -176,6 +177,7 @@ namespace MarketDll
             m_RtnKeyDown = rtn_keydown;
             m_RtnSetting = rtn_setting;
             m_RtnS05UptTwapVolume = rtn_s05_upttwapvolume;
+            m_RtnS07UptTwapVolume = rtn_s07_upttwapvolume;
             m_RtnCancelOrderAll = rtn_CancelOrderAll;
             m_RtnOrderToTradeAll = rtn_OrderToTradeAll;
             m_RtnOrderToTrade = rtn_OrderToTrade;
@@ -214,8 +216,8 @@ namespace MarketDll
 
             // The new server is stored before the open panels are notified, so each panel's
             // ModifyMarketServer sees the new address; it presumably reads it back through
-            // GetMarketServerConfig. The monitor, asset analysis, tip, calendar, version-3 panels
-            // and the user-defined and order-splitting panels are not notified here.
+            // GetMarketServerConfig. The monitor, asset analysis, tip, calendar panels and the
+            // user-defined and order-splitting panels are not notified here.
             m_ServerConfig = serverConfig;
             if (m_MarketUC != null)
             {
@@ -237,6 +239,8 @@ namespace MarketDll
             {
                 m_HLX2UC.ModifyMarketServer();
             }
+            if (m_HLX3UC != null)
+                m_HLX3UC.ModifyMarketServer();
             if (m_GTStock != null)
             {
                 m_GTStock.ModifyMarketServer();
@@ -1780,9 +1784,11 @@ namespace MarketDll
                 LOG("创建好行情窗口后再设置Logout");
             else
                 m_MarketUC.Triggerfun_SysLogOut(sysnode);
+            if (m_MonitorIndex != null)
+                m_MonitorIndex.Triggerfun_SysLogOut(sysnode.sys);
 
             // Only the S15 panel's data is cleared on a stock logout, and only the S16 panel's on
-            // a futures (eCtp) logout. A credit logout clears neither.
+            // a credit logout.
             if (eSysType.eStock == sysnode.sys)
             {
                 if (m_S15UC != null)
@@ -1791,7 +1797,7 @@ namespace MarketDll
                 }
             }
 
-            if (eSysType.eCtp == sysnode.sys)
+            if (eSysType.eCredit == sysnode.sys)
             {
                 if (m_S16UC != null)
                 {

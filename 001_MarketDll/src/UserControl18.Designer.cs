@@ -303,6 +303,8 @@ namespace MarketDll
          m_telnetutil.UnSubscribe_M(m_lastpara.sInstrumentID);
          m_lastpara.sInstrumentID = "";
          m_lastpara.sCombOrderID = "";
+         m_para.sInstrumentID = "";
+         m_para.sCombOrderID = "";
          if (!m_bReady)
             return;
 

@@ -22,6 +22,7 @@ namespace CombCondApp
         Thread mntThd;
         bool ctnUpt = true;
         Dictionary<SMMessageCodeType, DateTime> lastUpdateTime = new Dictionary<SMMessageCodeType, DateTime>();
+        string webApiUrl = SwBaseDataHelper.LoadSwBaseCfg().WebApiUrl;
         public CombCondMonitor()
         {
             marketManager = new MarketLiteManager();
@@ -239,7 +240,7 @@ namespace CombCondApp
                             // A blocking HTTP call with a 5 s timeout runs on every one-second
                             // pass for each item, and it runs before the market check. If the
                             // request fails, floata stays 0.
-                            var json = ApiHttpRequest.HttpRequestUrl("https://app.brokerage.example:9302/news-center/stock/f10/concept/"+ item.SysCode+"/"+item.SecurityID, 5000);
+                            var json = ApiHttpRequest.HttpRequestUrl(webApiUrl + "/news-center/stock/f10/concept/"+ item.SysCode+"/"+item.SecurityID, 5000);
                             var floatastr = JsonHelper.DeserializeToSpecificField(json, "floatAShr");
                             long floata;
                             long.TryParse(floatastr,out floata);
@@ -278,7 +279,7 @@ namespace CombCondApp
                         }
                     case '9':
                         {
-                            var url = "https://app.brokerage.example:9302/index-api/index/stock/fundsFlow/day?sysCode=" +item.SysCode;
+                            var url = webApiUrl + "/index-api/index/stock/fundsFlow/day?sysCode=" +item.SysCode;
                             var jsonstr = ApiHttpRequest.HttpRequestUrl(url, 5000);
                             var funds = JsonHelper.DeserializeAppData<StockFundsFlow>(jsonstr);
                             if (funds != null && funds.data != null)

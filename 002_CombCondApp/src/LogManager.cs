@@ -44,8 +44,7 @@ namespace CombCondApp
         private LogManager()
         {
             // The file name is fixed when the class is first used, so a process running past
-            // midnight keeps writing to the first day's file. The log directory must already
-            // exist.
+            // midnight keeps writing to the first day's file.
             logName = "log/CombCond_" + DateTime.Today.ToString("yyyyMMdd") + ".Log";
 
 
@@ -53,6 +52,7 @@ namespace CombCondApp
         void initLog()
         {
 
+            Directory.CreateDirectory("log");
             mkLgThd = new Thread(doMakeLog);
             mkLgThd.Start();
 
@@ -60,6 +60,7 @@ namespace CombCondApp
         void abortLog()
         {
             ctnLog = false;
+            mkLgThd.Join();
         }
         void makeLog(string msg)
         {

@@ -14,10 +14,12 @@ namespace CombCondApp
             LoadCurrentProcessId();
             LogManager.InitLog();
             AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
-            // Console.ReadKey keeps the process alive while the manager runs.
+            // Console.ReadKey keeps the process alive while the manager runs; a key press ends
+            // the whole process once the log is flushed.
             CombCondManager combCondMng = new CombCondManager();
             Console.ReadKey();
             LogManager.AbortLog();
+            Environment.Exit(0);
         }
         /// <summary>
         /// Picks the first process named Jallazo.App.v2 whose executable sits in the current

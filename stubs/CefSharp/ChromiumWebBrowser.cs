@@ -1,6 +1,6 @@
 // Stand-in for the Chromium WinForms control: a read-only text box that shows its address and
-// each script run in it, raises LoadingStateChanged once its handle exists, and keeps the objects
-// registered for the page.
+// each script run in it, one line each, raises LoadingStateChanged once its handle exists, and
+// keeps the objects registered for the page.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -24,6 +24,7 @@ namespace CefSharp.WinForms
             Multiline = true;
             ReadOnly = true;
             ScrollBars = ScrollBars.Both;
+            WordWrap = false;
             Text = address;
             JavascriptObjectRepository = new JavascriptObjectRepository();
         }
