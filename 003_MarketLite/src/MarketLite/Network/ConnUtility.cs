@@ -82,12 +82,13 @@ namespace MarketLite.Network
             else
             {
                 // After a failed first connect, retries every 10 s in the background until a
-                // connect starts the receive thread or m_bRun turns false. Init still returns
-                // false in that case.
+                // connect starts the receive thread, m_bRun turns false or ModifyConfig replaces
+                // the link. Init still returns false in that case.
+                TelnetClient telnet = m_telnet;
                 Task.Factory.StartNew(() =>
                     {
                         int i = 0;
-                        while (m_bRun)
+                        while (m_bRun && telnet == m_telnet)
                         {
                             i++;
                             Thread.Sleep(10000);
