@@ -62,9 +62,12 @@ namespace MarketDll
                 m_log = null;
             }
         }
+        /// <summary>
+        /// The folder the DLL was loaded from (its code base, also when the host shadow-copies it).
+        /// </summary>
         public static string GetDllPath()
         {
-            return Path.GetDirectoryName(typeof(GCommon).Assembly.Location);
+            return Path.GetDirectoryName(new Uri(typeof(GCommon).Assembly.CodeBase).LocalPath);
         }
         #endregion
 

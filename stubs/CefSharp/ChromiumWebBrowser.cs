@@ -1,6 +1,6 @@
 // Stand-in for the Chromium WinForms control: a read-only text box that shows its address and
-// each script run in it, one line each, raises LoadingStateChanged once its handle exists, and
-// keeps the objects registered for the page.
+// each script run in it (the first 200 characters; Scripts keeps them whole), raises
+// LoadingStateChanged once its handle exists, and keeps the objects registered for the page.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -24,7 +24,6 @@ namespace CefSharp.WinForms
             Multiline = true;
             ReadOnly = true;
             ScrollBars = ScrollBars.Both;
-            WordWrap = false;
             Text = address;
             JavascriptObjectRepository = new JavascriptObjectRepository();
         }
@@ -55,10 +54,11 @@ namespace CefSharp.WinForms
         {
             if (m_closed) return;
             lock (m_scripts) m_scripts.Add(script);
+            string line = Environment.NewLine + (script.Length > 200 ? script.Substring(0, 200) + " ..." : script);
             if (IsHandleCreated && InvokeRequired)
-                BeginInvoke(new Action(() => AppendText(Environment.NewLine + script)));
+                BeginInvoke(new Action(() => AppendText(line)));
             else
-                AppendText(Environment.NewLine + script);
+                AppendText(line);
         }
 
         /// <summary>

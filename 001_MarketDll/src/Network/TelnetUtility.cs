@@ -124,11 +124,12 @@ namespace MarketDll.Network
                 return true;
             }
             // After a failed first connect, retries every 10 s in the background until a connect
-            // starts the receive thread or Exit stops the link.
+            // starts the receive thread, Exit stops the link or ModifyConfig replaces it.
+            TelnetClient telnet = m_telnet;
             Task.Factory.StartNew(() =>
             {
                 int i = 0;
-                while (m_bRun)
+                while (m_bRun && telnet == m_telnet)
                 {
                     i++;
                     Thread.Sleep(10000);
