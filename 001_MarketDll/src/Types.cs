@@ -415,29 +415,10 @@ namespace MarketDll
     }
 
     /// <summary>
-    /// A calendar day read from "yyyyMMdd"; it starts as today in Beijing time.
+    /// MarketLite's calendar day, also written back as "yyyyMMdd".
     /// </summary>
-    public class TradingDate
+    public class TradingDate : MarketLite.TradingDate
     {
-        public int Year;
-        public int Month;
-        public int Day;
-        public TradingDate()
-        {
-            DateTime bj = DateTime.UtcNow.AddHours(8);
-            Year = bj.Year;
-            Month = bj.Month;
-            Day = bj.Day;
-        }
-        public void Set(string day)
-        {
-            if (GCommon.IsStandardDayYYYYMMDD(day))
-            {
-                Year = int.Parse(day.Substring(0, 4));
-                Month = int.Parse(day.Substring(4, 2));
-                Day = int.Parse(day.Substring(6, 2));
-            }
-        }
         public string Combine()
         {
             return Year.ToString("D4") + Month.ToString("D2") + Day.ToString("D2");
