@@ -73,45 +73,38 @@ namespace MarketDll
 
         #region 时间
         /// <summary>
-        /// Unix time in milliseconds.
+        /// Unix time in milliseconds, as MarketLite counts it.
         /// </summary>
         public static long GetTimeStamp()
         {
-            return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            return MarketLite.GCommon.GetTimeStamp();
         }
         public static long GetTimeStamp_Seconds()
         {
             return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         }
-        /// <summary>
-        /// Unix milliseconds of a Beijing (UTC+8) wall-clock time.
-        /// </summary>
         public static long GetTimeStamp_BJ(int year, int month, int day, int hour, int minute, int second, int millisecond)
         {
-            return new DateTimeOffset(year, month, day, hour, minute, second, millisecond, TimeSpan.FromHours(8)).ToUnixTimeMilliseconds();
+            return MarketLite.GCommon.GetTimeStamp_BJ(year, month, day, hour, minute, second, millisecond);
         }
         #endregion
 
         #region 格式
-        private static bool IsFormat(string str, string format)
-        {
-            DateTime dt;
-            return str != null && str.Length == format.Length && DateTime.TryParseExact(str, format, CultureInfo.InvariantCulture, DateTimeStyles.None, out dt);
-        }
         public static bool IsStandardDayYYYYMMDD(string day)
         {
-            return IsFormat(day, "yyyyMMdd");
+            return MarketLite.GCommon.IsStandardDayYYYYMMDD(day);
         }
         public static bool IsStandardTimeHHMM(string time)
         {
-            return IsFormat(time, "HH:mm");
+            return MarketLite.GCommon.IsStandardTimeHHMM(time);
         }
         /// <summary>
         /// A tick time, "HH:MM:SS".
         /// </summary>
         public static bool IsStandardTime(string time)
         {
-            return IsFormat(time, "HH:mm:ss");
+            DateTime dt;
+            return time != null && time.Length == 8 && DateTime.TryParseExact(time, "HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out dt);
         }
         /// <summary>
         /// True when Int32.Parse takes the text.

@@ -73,12 +73,12 @@ namespace MarketLite
         public static bool IsStandardDayYYYYMMDD(string day)
         {
             DateTime dt;
-            return day != null && day.Length == 8 && DateTime.TryParseExact(day, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out dt);
+            return day != null && day.Length == 8 && DateTime.TryParseExact(day, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out dt);
         }
         public static bool IsStandardTimeHHMM(string time)
         {
             DateTime dt;
-            return time != null && time.Length == 5 && DateTime.TryParseExact(time, "HH:mm", null, System.Globalization.DateTimeStyles.None, out dt);
+            return time != null && time.Length == 5 && DateTime.TryParseExact(time, "HH:mm", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out dt);
         }
         #endregion
 

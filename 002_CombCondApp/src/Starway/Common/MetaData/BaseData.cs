@@ -36,50 +36,14 @@ namespace Starway.Common.MetaData
         public List<BaseData_spread_instrument> t_spread_instrument = new List<BaseData_spread_instrument>();
     }
 
-    public class BaseData_tradingday
-    {
-        public string exchangeId, tradingday, preTradingday, preTradingdayNextDay;
-    }
-
-    public class BaseData_product
-    {
-        public string exchangeId, productId, productName, productType, productTypeName, priceTick, priceDecimal, volumeMultiple, segment;
-    }
-
-    public class BaseData_instrument
-    {
-        public string sysCode, exchangeId, productId, instrumentId, instrumentName, instrumentAbbr;
-    }
-
-    public class BaseData_etf_options
-    {
-        public string sysCode, exchangeId, productId, contractId, instrumentId, strikePrice, changeVersion, changeVersionValue, optionsType, expireDate;
-    }
-
-    public class BaseData_futures_options
-    {
-        public string sysCode, exchangeId, productId, contractId, instrumentId, strikePrice, optionsType, expireDate, isAtTheMoneyOption;
-    }
-
-    public class BaseData_instrument_securities_extend
-    {
-        public string sysCode, preClosePrice, isCrdBuyUnderlying, isCrdSellUnderlying;
-    }
-
-    public class BaseDatat_instrument_extend
-    {
-        public string sysCode, exchangeId, productId, isMainInstrument, isSubMainInstrument, avgOpenInterest, preSettlementPrice, preClosePrice,
-            isNearDelivery, isOptionsUnderlyingInstr, isOptionsMainUnderlyingInstr, preOpenInterest;
-    }
-
-    public class BaseData_instrument_futures_main
-    {
-        public string sysCode, exchangeId, productId, instrumentId, instrumentName, instrumentAbbr;
-    }
-
-    public class BaseData_spread_instrument
-    {
-        public string sysCode, isTrading, hotLegSysCode, rightLegExchangeId, rightLegInstrumentId, rightLegSysCode, leftLegExchangeId, leftLegInstrumentId,
-            tradingType, leftLegSysCode, endDate, isMaxMarginSideAlgorithm, instrumentAbbr, instrumentName, instrumentId, productId, exchangeId, status;
-    }
+    // The records are the same as MarketLite's and keep their fields there.
+    public class BaseData_tradingday : MarketLite.BaseData_tradingday { }
+    public class BaseData_product : MarketLite.BaseData_product { }
+    public class BaseData_instrument : MarketLite.BaseData_instrument { }
+    public class BaseData_etf_options : MarketLite.BaseData_etf_options { }
+    public class BaseData_futures_options : MarketLite.BaseData_futures_options { }
+    public class BaseData_instrument_securities_extend : MarketLite.BaseData_instrument_securities_extend { }
+    public class BaseDatat_instrument_extend : MarketLite.BaseData_instrument_extend { }
+    public class BaseData_instrument_futures_main : MarketLite.BaseData_instrument_futures_main { }
+    public class BaseData_spread_instrument : MarketLite.BaseData_spread_instrument { }
 }
