@@ -177,12 +177,22 @@ public class MarketTests : IDisposable
         second.Log = s => { lock (log) log.Add(s); };
         try
         {
+            // first to a port where nothing listens: the links' retries, due 10 s later, must not
+            // take over the links made by the move that follows
+            var dead = new TcpListener(IPAddress.Loopback, 0);
+            dead.Start();
+            int deadPort = ((IPEndPoint)dead.LocalEndpoint).Port;
+            dead.Stop();
+            var moved = Stopwatch.StartNew();
+            market.ModifyMarketServer(new stMarketServer { sIP = "127.0.0.1", iPort = deadPort });
             market.ModifyMarketServer(new stMarketServer { sIP = "127.0.0.1", iPort = second.Start(0) });
             Func<string, bool> logged = end => { lock (log) return log.Any(l => l.EndsWith(end)); };
             Until(() => logged("subscribe 600000.SH") && logged("subscribe 000001.SZ"));
             Assert.True(logged("subscribe 600000.SH"));
             Assert.True(logged("subscribe 000001.SZ"));
-            Assert.Equal(3, log.Count(l => l.Contains("login req")));
+            Until(() => moved.ElapsedMilliseconds > 11500);
+            lock (log)
+                Assert.Equal(3, log.Count(l => l.Contains("login req")));
         }
         finally
         {
@@ -345,6 +355,11 @@ public class MarketTests : IDisposable
         market.LogOutSysNode(new stSysNode(eSysType.eCtp, "n3"));
         Sees(s15, "Triggerfun_ClearData('')");
         Assert.Equal(0, Count(s16, "Triggerfun_ClearData("));
+        var cleared = Stopwatch.StartNew();     // quotes sent before the unsubscribe took effect may still arrive
+        Until(() => cleared.ElapsedMilliseconds > 1000);
+        int quotes = Count(s15, "Trigger_M2(");
+        Until(() => cleared.ElapsedMilliseconds > 2500);
+        Assert.Equal(quotes, Count(s15, "Trigger_M2("));   // the cleared page gets no more quotes
         market.LogOutSysNode(new stSysNode(eSysType.eCredit, "n2"));
         Sees(s16, "Triggerfun_ClearData('')");
         Assert.True(market.S16_SetPara(s16para));      // the same strategy again after the clear

@@ -338,8 +338,8 @@ namespace MarketDll
 
 
 
-         m_OrderMark.UnSubscribe(m_ID, m_lastpara.sInstrumentID, m_lastpara.sCombOrderID);
-         m_telnetutil.UnSubscribe_M(m_lastpara.sInstrumentID);
+         m_OrderMark.UnSubscribe(m_ID, m_para.sInstrumentID, m_para.sCombOrderID);
+         m_telnetutil.UnSubscribe_M(m_para.sInstrumentID);
          m_lastpara.sInstrumentID = "";
          m_lastpara.sCombOrderID = "";
          m_para.sInstrumentID = "";

@@ -299,8 +299,8 @@ namespace MarketDll
       {
          LOG("清空数据");
 
-         m_OrderMark.UnSubscribe(m_ID, m_lastpara.sInstrumentID, m_lastpara.sCombOrderID);
-         m_telnetutil.UnSubscribe_M(m_lastpara.sInstrumentID);
+         m_OrderMark.UnSubscribe(m_ID, m_para.sInstrumentID, m_para.sCombOrderID);
+         m_telnetutil.UnSubscribe_M(m_para.sInstrumentID);
          m_lastpara.sInstrumentID = "";
          m_lastpara.sCombOrderID = "";
          m_para.sInstrumentID = "";

@@ -124,7 +124,8 @@ namespace MarketDll.Network
                 return true;
             }
             // After a failed first connect, retries every 10 s in the background until a connect
-            // starts the receive thread, Exit stops the link or ModifyConfig replaces it.
+            // starts the receive thread, Exit stops the link or ModifyConfig replaces it; both are
+            // checked again after each sleep, and the retry connects only the client it started with.
             TelnetClient telnet = m_telnet;
             Task.Factory.StartNew(() =>
             {
@@ -133,8 +134,12 @@ namespace MarketDll.Network
                 {
                     i++;
                     Thread.Sleep(10000);
-                    m_telnet.Connect(m_setting.sIP, m_setting.iPort, out bRet);
-                    if (bRet)
+                    if (!m_bRun || telnet != m_telnet)
+                    {
+                        return;
+                    }
+                    telnet.Connect(m_setting.sIP, m_setting.iPort, out bRet);
+                    if (bRet && telnet == m_telnet)
                     {
                         m_thread = new Thread(this.RcvThread);
                         m_thread.Start();

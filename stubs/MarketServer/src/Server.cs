@@ -308,9 +308,9 @@ namespace MarketServer
         /// </summary>
         void PushQuote(Session s, Instrument inst)
         {
-            var q = m_market.Quote(inst);
             lock (s)
             {
+                var q = m_market.Quote(inst);
                 FtdcDepthMarketDataField last;
                 if (!s.Subs.TryGetValue(inst.InstrumentID, out last))
                     return;

@@ -83,7 +83,8 @@ namespace MarketLite.Network
             {
                 // After a failed first connect, retries every 10 s in the background until a
                 // connect starts the receive thread, m_bRun turns false or ModifyConfig replaces
-                // the link. Init still returns false in that case.
+                // the link; both are checked again after each sleep, and the retry connects only
+                // the client it started with. Init still returns false in that case.
                 TelnetClient telnet = m_telnet;
                 Task.Factory.StartNew(() =>
                     {
@@ -92,8 +93,12 @@ namespace MarketLite.Network
                         {
                             i++;
                             Thread.Sleep(10000);
-                            m_telnet.Connect(m_setting.sIP, m_setting.iPort, out bRet);
-                            if (bRet && m_telnet != null)
+                            if (!m_bRun || telnet != m_telnet)
+                            {
+                                return;
+                            }
+                            telnet.Connect(m_setting.sIP, m_setting.iPort, out bRet);
+                            if (bRet && telnet == m_telnet)
                             {
                                 m_thread = new Thread(this.RcvThread);
                                 if (m_thread != null)
