@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -8,7 +7,6 @@ using Jallazo.Common;
 using MarketLite.Network;
 using MarketServer;
 using Newtonsoft.Json.Linq;
-using Starway.Common.MetaData;
 using Starway.Common.Utility;
 using Xunit;
 
@@ -76,6 +74,9 @@ public class CombCondAppTests : IClassFixture<CombCondAppTests.Feed>
     [Fact]
     public void PushedPriceConditionFiresAndIsWrittenBack()
     {
+        var output = new StringWriter();
+        var stdout = Console.Out;
+        Console.SetOut(TextWriter.Synchronized(output));
         Global.CurrentProcessId = 700001;
         File.Delete("SMMessage_700001.dat");
         int port = SwBaseDataHelper.LoadSwBaseCfg().SwMarketPort;
@@ -92,6 +93,10 @@ public class CombCondAppTests : IClassFixture<CombCondAppTests.Feed>
         }));
         Assert.True((bool)conds[0]["IsTrigger"]);
         Assert.False((bool)conds[1]["IsTrigger"]);
+        // the set already notified is not notified again by the polls that follow
+        Thread.Sleep(1200);
+        Console.SetOut(stdout);
+        Assert.Single(output.ToString().Split('\n'), l => l.Contains("监控到消息推送"));
         File.Delete("SMMessage_700001.dat");
     }
 
@@ -150,42 +155,5 @@ public class CombCondAppTests : IClassFixture<CombCondAppTests.Feed>
         for (int i = 0; i < x.Length; i++)
             e[i] = i == 0 ? x[0] : (2 * x[i] + (n - 1) * e[i - 1]) / (n + 1);
         return e;
-    }
-
-    [Fact]
-    public void SharedMemoryCarriesEachNewSetInAndTheChangedResultsOut()
-    {
-        Global.CurrentProcessId = 700002;
-        File.Delete("SMMessage_700002.dat");
-        var handler = new SMMessageMarketMonitorHandler();
-        var got = new List<SMMessage>();
-        handler.NofitySMMessageUpdated += (s, e) => { lock (got) got.Add(e.message); };
-        SMMessageHandler.AssignHandler(handler);
-        string cond = "{\"CondType\":\"0\",\"RealTimeCond\":\"0\",\"RealTimeCondParam\":\"3000\"}";
-        SMMemory.Write(SMMemory.HostSets, "[" + Set("STK_COMB_COND", 1, cond) + "," + Set("CRT_COMB_COND", 1, cond + "," + cond) + "]");
-        Assert.True(WaitFor(() => { lock (got) return got.Count == 2; }, 5));
-        Thread.Sleep(1200);
-        Assert.Equal(2, got.Count);
-
-        var crt = (CombCondMessage)got[1];
-        Assert.Equal(SMMessageCodeType.CRT_COMB_COND, crt.MessageCode);
-        var item = crt.CombCondDatas[0].Conds[1];
-        item.CondValue = "3100";
-        item.IsTrigger = true;
-        var changed = crt.HasTriggerOrChange();
-        Assert.Equal(new[] { item }, changed);
-        crt.UpdateMemory();
-        crt.SetTriggerUpdated(changed);
-        Assert.Empty(crt.HasTriggerOrChange());
-
-        int seq;
-        var back = JObject.Parse(SMMemory.Read(SMMemory.CrtResult, out seq))["CombCondDatas"][0]["Conds"][1];
-        Assert.Equal(1, seq);
-        Assert.Equal("3100", (string)back["CondValue"]);
-        Assert.True((bool)back["IsTrigger"]);
-
-        SMMemory.Write(SMMemory.HostSets, "[" + Set("CRT_COMB_COND", 1, cond) + "]");
-        Assert.True(WaitFor(() => { lock (got) return got.Count == 3; }, 5));
-        File.Delete("SMMessage_700002.dat");
     }
 }

@@ -1,14 +1,13 @@
-extern alias MarketDllAsm;
 using System.Collections.Generic;
 using System.Linq;
 using Com.Syvilor.Ftd.Fields;
-using MarketDllAsm::MarketDll;
-using MarketDllAsm::MarketDll.Library.APICreditStructs;
-using MarketDllAsm::MarketDll.Library.APIFutureStruct;
-using MarketDllAsm::MarketDll.Library.APIStockStruct;
-using MarketDllAsm::MarketDll.Network;
-using MarketDllAsm::MarketDll.OrderMark;
-using MarketDllAsm::Service;
+using MarketDll;
+using MarketDll.Library.APICreditStructs;
+using MarketDll.Library.APIFutureStruct;
+using MarketDll.Library.APIStockStruct;
+using MarketDll.Network;
+using MarketDll.OrderMark;
+using Service;
 using Xunit;
 using static MarketLiteTests;
 

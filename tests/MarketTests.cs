@@ -1,4 +1,3 @@
-extern alias MarketDllAsm;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -9,10 +8,10 @@ using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
 using CefSharp.WinForms;
-using MarketDllAsm::MarketDll;
-using MarketDllAsm::MarketDll.Library.APICreditStructs;
-using MarketDllAsm::MarketDll.Library.APIStockStruct;
-using MarketDllAsm::Service;
+using MarketDll;
+using MarketDll.Library.APICreditStructs;
+using MarketDll.Library.APIStockStruct;
+using Service;
 using Xunit;
 
 /// <summary>
@@ -230,9 +229,9 @@ public class MarketTests : IDisposable
         step(() => market.Market_SetToraData(new ToraData { t_security = new List<Tora_Security> { new Tora_Security { SecurityID = "600000", ExchangeID = '1', SecurityName = "SPD", PriceTick = 0.01 } } }),
             "Trigger_BaseData('tora_security','600000,1,SPD,0.01','1')");
         step(() => market.RefreshBaseData(Data), "Trigger_BaseData('tradingday','SHFE," + Today);
-        step(() => market.VA_OnRtnEffectPriceMarketData(new MarketDllAsm::CQCVDEffectPriceMarketDataField { ExchangeID = '1', SecurityID = "600000", LastPrice = 10.5, TradeVol = 100, TradeTurnover = 1050, UpdateTime = "09:31:00", UpdateMillisec = 5 }),
+        step(() => market.VA_OnRtnEffectPriceMarketData(new CQCVDEffectPriceMarketDataField { ExchangeID = '1', SecurityID = "600000", LastPrice = 10.5, TradeVol = 100, TradeTurnover = 1050, UpdateTime = "09:31:00", UpdateMillisec = 5 }),
             "Trigger_VAOnRtnEffectPriceMarketData('1','600000','10.5','100','1050','09:31:00','5')");
-        step(() => market.VA_OnRtnEffectVolumeMarketData(new MarketDllAsm::CQCVDEffectVolumeMarketDataField { ExchangeID = '2', SecurityID = "000001", LastPrice = 11.5, TradeVol = 9, TradeTurnover = 103.5, UpdateTime = "09:32:00" }),
+        step(() => market.VA_OnRtnEffectVolumeMarketData(new CQCVDEffectVolumeMarketDataField { ExchangeID = '2', SecurityID = "000001", LastPrice = 11.5, TradeVol = 9, TradeTurnover = 103.5, UpdateTime = "09:32:00" }),
             "Trigger_VAOnRtnEffectVolumeMarketData('2','000001','11.5','9','103.5','09:32:00','0')");
         foreach (var s in steps)
         {

@@ -240,7 +240,9 @@ namespace MarketDll
                 m_HLX2UC.ModifyMarketServer();
             }
             if (m_HLX3UC != null)
+            {
                 m_HLX3UC.ModifyMarketServer();
+            }
             if (m_GTStock != null)
             {
                 m_GTStock.ModifyMarketServer();

@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace CefSharp
 {
-    public enum CefState { Default, Enabled, Disabled }
+    public enum CefState { Enabled }
 
     public class CefSettingsBase
     {
@@ -23,23 +23,20 @@ namespace CefSharp
     }
 
     /// <summary>
-    /// No browser process is started: Initialize only keeps the settings, Shutdown drops them.
+    /// No browser process is started: Initialize and Shutdown only set IsInitialized.
     /// </summary>
     public static class Cef
     {
         public static bool IsInitialized { get; private set; }
-        public static CefSettingsBase Settings { get; private set; }
 
         public static bool Initialize(CefSettingsBase settings, bool performDependencyCheck, object browserProcessHandler)
         {
-            Settings = settings;
             IsInitialized = true;
             return true;
         }
 
         public static void Shutdown()
         {
-            Settings = null;
             IsInitialized = false;
         }
 
@@ -70,7 +67,6 @@ namespace CefSharp
     {
         public bool Success { get; set; }
         public string Message { get; set; }
-        public object Result { get; set; }
     }
 
     /// <summary>
@@ -86,11 +82,6 @@ namespace CefSharp
             lock (m_objects) m_objects[name] = objectToBind;
         }
 
-        public bool IsBound(string name)
-        {
-            lock (m_objects) return m_objects.ContainsKey(name);
-        }
-
         public object Invoke(string name, string method, params object[] args)
         {
             object obj;
@@ -101,7 +92,6 @@ namespace CefSharp
 
     public interface IWebBrowser
     {
-        string Address { get; }
         void ExecuteScriptAsync(string script);
     }
 
