@@ -104,6 +104,16 @@ public class MarketTests : IDisposable
             Application.DoEvents();
     }
 
+    /// <summary>A loopback port where nothing listens.</summary>
+    static int FreePort()
+    {
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+
     static int Count(Control panel, string start) { return Page(panel).Scripts.Count(s => s.StartsWith(start)); }
 
     /// <summary>Waits until the page got a script starting with each of starts.</summary>
@@ -178,12 +188,8 @@ public class MarketTests : IDisposable
         {
             // first to a port where nothing listens: the links' retries, due 10 s later, must not
             // take over the links made by the move that follows
-            var dead = new TcpListener(IPAddress.Loopback, 0);
-            dead.Start();
-            int deadPort = ((IPEndPoint)dead.LocalEndpoint).Port;
-            dead.Stop();
             var moved = Stopwatch.StartNew();
-            market.ModifyMarketServer(new stMarketServer { sIP = "127.0.0.1", iPort = deadPort });
+            market.ModifyMarketServer(new stMarketServer { sIP = "127.0.0.1", iPort = FreePort() });
             market.ModifyMarketServer(new stMarketServer { sIP = "127.0.0.1", iPort = second.Start(0) });
             Func<string, bool> logged = end => { lock (log) return log.Any(l => l.EndsWith(end)); };
             Until(() => logged("subscribe 600000.SH") && logged("subscribe 000001.SZ"));
@@ -387,10 +393,7 @@ public class MarketTests : IDisposable
             "Trigger_Order('{\\\"syscode\\\":\\\"600000.SH\\\"", "Trigger_Order('END')");
         Assert.Contains("\\\"InstrumentID\\\": \\\"600000.SH\\\", \\\"KType\\\": 19", Page(stock).Scripts.First(x => x.StartsWith("Trigger_K(")));
 
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int webPort = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
+        int webPort = FreePort();
         string dir = AppDomain.CurrentDomain.BaseDirectory;
         while (!File.Exists(Path.Combine(dir, "stubs", "GridData", "griddata.py")))
             dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
