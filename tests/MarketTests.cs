@@ -320,10 +320,23 @@ public class MarketTests : IDisposable
         Sees(s05, "Trigger_TradeMark('600000.SH','09:31,','0,','10.5,','100,','1')");
         Assert.True(market.S05_SetPara(new stS05Para { sCombOrderID = "124", sInstrumentID = "600000.SH" }));
         Sees(s05, "Trigger_SetPara('124'");
+        Assert.True(market.S05_SetPara(new stS05Para { sInstrumentID = "000001.SZ" }));     // no order: 124's trades are not shown
+        market.Stock_OnRtnOrder(StockOrder('2', "sk.a.124", "O2"), "n1");
+        var trade = StockTrade("O2");
+        trade.TradeID = "T2";
+        market.Stock_OnRtnTrade(trade, "n1");
+        Assert.True(market.S05_CanModifyVolume("o1", false));
+        Sees(s05, "Trigger_CanModifyVolume('o1','False')");
+        Assert.Equal(1, Count(s05, "Trigger_TradeMark("));
 
-        var s07 = Show(market.S07_Init(new stS07Para { sCombOrderID = "9", sInstrumentID = "600000.SH" }));
+        var s07 = market.S07_Init(new stS07Para { sCombOrderID = "9", sInstrumentID = "600000.SH" });
         Assert.True(market.S07_SetOrderVolume(new List<stS07OrderVolume> { new stS07OrderVolume { sOrderID = "o2", sTime = "10:00", iVolume = 50 } }));
-        Sees(s07, "Trigger_SetPara('9','600000.SH'", "Trigger_OrderVolume('o2','10:00,','50,','1')");
+        var form = new Form();
+        form.Controls.Add(s07);
+        forms.Add(form);
+        form.Show();        // the page loads and queues the held volumes; new ones come before that script runs
+        Assert.True(market.S07_SetOrderVolume(new List<stS07OrderVolume> { new stS07OrderVolume { sOrderID = "o3", sTime = "10:01", iVolume = 70 } }));
+        Sees(s07, "Trigger_SetPara('9','600000.SH'", "Trigger_OrderVolume('o2','10:00,','50,','1')", "Trigger_OrderVolume('o3','10:01,','70,','1')");
         Assert.True(market.S07_CanModifyVolume("o2", false));
         Sees(s07, "Trigger_CanModifyVolume('o2','False')");
         Call(s07, "Page_S07_UptTwapVolume", "o2", "10:00", "60");

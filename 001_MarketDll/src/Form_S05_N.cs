@@ -95,8 +95,10 @@ namespace MarketDll
 
             LOG("展示新策略:" + para.sCombOrderID + ";" + para.sInstrumentID);
             // Sub unsubscribes using m_lastpara, so it must take the previous values before m_para
-            // is replaced.
-            m_lastpara = m_para;
+            // is replaced. An empty instrument subscribed nothing, so m_lastpara keeps the one
+            // before it, which is still subscribed.
+            if (!string.IsNullOrEmpty(m_para.sInstrumentID))
+                m_lastpara = m_para;
             m_para = para;
 
             Sub();
@@ -160,6 +162,7 @@ namespace MarketDll
                 return; 
             }
 
+            m_OrderMark.UnSubscribe(m_ID, m_lastpara.sInstrumentID, m_lastpara.sCombOrderID);
             m_telnetutil.UnSubscribe_M(m_lastpara.sInstrumentID);
 
             Triggerfun_SetPara(m_para);
@@ -277,7 +280,7 @@ namespace MarketDll
         /// </summary>
         private void ExecuteScript(ref string cmd)
         {
-            webBrowser1.ExecuteScriptAsync(cmd);
+            webBrowser1?.ExecuteScriptAsync(cmd);
         }
 
         /// <summary>
@@ -314,11 +317,10 @@ namespace MarketDll
                 LOG("设置预测成交量出错");
                 return;
             }
-            m_ordervolumelist.Clear();
-
             LOG("设置成交量:" + list[0].sOrderID + ";总数" + list.Count());
             lock(m_ordervolumelock)
             { 
+                m_ordervolumelist.Clear();
                 if (m_bReady == false)
                 {//DLL页面未加载完
                     foreach(stS05OrderVolume item in list)
@@ -368,14 +370,14 @@ namespace MarketDll
             //参数传递
             this.BeginInvoke(new EventHandler(delegate
             {
-                // The para fields come from the argument, while the base-data lookups read m_para
-                // when the delegate runs on the UI thread.
+                // The para fields and the base-data lookups both come from the argument, so a
+                // later SetPara cannot mix another instrument into this call.
                 string sScript = "Trigger_SetPara(" + ToJsString(para.sCombOrderID) + "," + ToJsString(para.sInstrumentID) + "," + ToJsString(para.sInstrumentName) + "," + ToJsString(para.iType.ToString()) + ","
                     + ToJsString(para.iOrderType.ToString()) + "," + ToJsString(para.sStartTime) + "," + ToJsString(para.sEndTime) + "," + ToJsString(para.iTarget.ToString()) + ","
                     + ToJsString(para.MarketBuyTradingUnit.ToString()) + "," + ToJsString(Convert.ToString(para.MarketSellTradingUnit)) + ","
                     + ToJsString(para.MinMarketOrderBuyVolume.ToString()) + "," + ToJsString(para.MinMarketOrderSellVolume.ToString()) + ","
-                    + ToJsString(Convert.ToString(GCommon.BaseData_GetTimeFrame_Raw(m_para.sInstrumentID))) + "," + ToJsString(GCommon.BaseData_GetPriceDecimal(m_para.sInstrumentID).ToString())
-                    + "," + ToJsString(Convert.ToString(GCommon.BaseData_GetProductId(m_para.sInstrumentID))) + "," + ToJsString(preClosePrice) + ")";
+                    + ToJsString(Convert.ToString(GCommon.BaseData_GetTimeFrame_Raw(para.sInstrumentID))) + "," + ToJsString(GCommon.BaseData_GetPriceDecimal(para.sInstrumentID).ToString())
+                    + "," + ToJsString(Convert.ToString(GCommon.BaseData_GetProductId(para.sInstrumentID))) + "," + ToJsString(preClosePrice) + ")";
 
                 ExecuteScript(ref sScript);
             }));
@@ -403,6 +405,7 @@ namespace MarketDll
             // Only the first entry's order ID is sent, and the whole list goes under it. Two
             // entries with volumes 100 and 200 give '100,200,' and '2'.
             string sOrderID = list[0].sOrderID;
+            int iCount = list.Count;
             foreach (stS05OrderVolume s in list)
             {
                 sbTime.Append(s.sTime.ToString()+",");
@@ -412,7 +415,7 @@ namespace MarketDll
 
             this.BeginInvoke(new EventHandler(delegate
             {
-                string sScript = "Trigger_OrderVolume(" + ToJsString(sOrderID) + "," + ToJsString(sbTime.ToString()) + "," + ToJsString(sbVolume.ToString()) + "," + ToJsString(list.Count.ToString()) + ")";
+                string sScript = "Trigger_OrderVolume(" + ToJsString(sOrderID) + "," + ToJsString(sbTime.ToString()) + "," + ToJsString(sbVolume.ToString()) + "," + ToJsString(iCount.ToString()) + ")";
                 ExecuteScript(ref sScript);
             }));
         }

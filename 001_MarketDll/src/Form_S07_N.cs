@@ -90,8 +90,10 @@ namespace MarketDll
 
             LOG("展示新策略:" + para.sCombOrderID + ";" + para.sInstrumentID);
             // Sub unsubscribes using m_lastpara, so it must take the old values before m_para
-            // changes.
-            m_lastpara = m_para;
+            // changes. An empty instrument subscribed nothing, so m_lastpara keeps the one before
+            // it, which is still subscribed.
+            if (!string.IsNullOrEmpty(m_para.sInstrumentID))
+                m_lastpara = m_para;
             m_para = para;
             Sub();
         }
@@ -152,6 +154,7 @@ namespace MarketDll
                 return;
             }
 
+            m_OrderMark.UnSubscribe(m_ID, m_lastpara.sInstrumentID, m_lastpara.sCombOrderID);
             m_telnetutil.UnSubscribe_M(m_lastpara.sInstrumentID);
             Triggerfun_SetPara(m_para);
             m_telnetutil.Subscribe_TodayMHistory(m_para.sInstrumentID);
@@ -266,7 +269,7 @@ namespace MarketDll
         /// </summary>
         private void ExecuteScript(ref string cmd)
         {
-            webBrowser1.ExecuteScriptAsync(cmd);
+            webBrowser1?.ExecuteScriptAsync(cmd);
         }
 
         /// <summary>
@@ -301,11 +304,10 @@ namespace MarketDll
                 LOG("设置预测成交量出错");
                 return;
             }
-            m_ordervolumelist.Clear();
-
             LOG("设置成交量:" + list[0].sOrderID + ";总数" + list.Count());
             lock(m_ordervolumelock)
             { 
+                m_ordervolumelist.Clear();
                 if (m_bReady == false)
                 {//DLL页面未加载完
                     foreach (stS07OrderVolume item in list)
@@ -352,14 +354,13 @@ namespace MarketDll
             //参数传递
             this.BeginInvoke(new EventHandler(delegate
             {
-                // para fields come from the argument; the base-data lookups read m_para when the
-                // delegate runs.
+                // para fields and the base-data lookups both come from the argument.
                 string sScript = "Trigger_SetPara(" + ToJsString(para.sCombOrderID) + "," + ToJsString(para.sInstrumentID) + "," + ToJsString(para.sInstrumentName) + "," + ToJsString(para.iType.ToString()) + ","
                     + ToJsString(para.iOrderType.ToString()) + "," + ToJsString(para.sStartTime) + "," + ToJsString(para.sEndTime) + "," + ToJsString(para.iTarget.ToString()) + ","
                     + ToJsString(para.MarketBuyTradingUnit.ToString()) + "," + ToJsString(Convert.ToString(para.MarketSellTradingUnit)) + ","
                     + ToJsString(para.MinMarketOrderBuyVolume.ToString()) + "," + ToJsString(para.MinMarketOrderSellVolume.ToString()) + ","
-                    + ToJsString(Convert.ToString(GCommon.BaseData_GetTimeFrame_Raw(m_para.sInstrumentID))) + "," + ToJsString(GCommon.BaseData_GetPriceDecimal(m_para.sInstrumentID).ToString()) 
-                    + "," + ToJsString(Convert.ToString(GCommon.BaseData_GetProductId(m_para.sInstrumentID))) + "," + ToJsString(preClosePrice) + ")";
+                    + ToJsString(Convert.ToString(GCommon.BaseData_GetTimeFrame_Raw(para.sInstrumentID))) + "," + ToJsString(GCommon.BaseData_GetPriceDecimal(para.sInstrumentID).ToString()) 
+                    + "," + ToJsString(Convert.ToString(GCommon.BaseData_GetProductId(para.sInstrumentID))) + "," + ToJsString(preClosePrice) + ")";
 
                 ExecuteScript(ref sScript);
             }));
@@ -387,6 +388,7 @@ namespace MarketDll
             // Only the first entry's order ID is sent. Volumes 100 and 200 give '100,200,' and
             // '2'.
             string sOrderID = list[0].sOrderID;
+            int iCount = list.Count;
             foreach (stS07OrderVolume s in list)
             {
                 sbTime.Append(s.sTime.ToString() + ",");
@@ -396,7 +398,7 @@ namespace MarketDll
 
             this.BeginInvoke(new EventHandler(delegate
             {
-                string sScript = "Trigger_OrderVolume(" + ToJsString(sOrderID) + "," + ToJsString(sbTime.ToString()) + "," + ToJsString(sbVolume.ToString()) + "," + ToJsString(list.Count.ToString()) + ")";
+                string sScript = "Trigger_OrderVolume(" + ToJsString(sOrderID) + "," + ToJsString(sbTime.ToString()) + "," + ToJsString(sbVolume.ToString()) + "," + ToJsString(iCount.ToString()) + ")";
                  ExecuteScript(ref sScript);
             }));
         }

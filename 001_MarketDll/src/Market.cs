@@ -163,8 +163,9 @@ namespace MarketDll
 
             // The embedded browser is started before anything else is stored, so the panels
             // created later can rely on it; this call also runs on a second Init, which is
-            // rejected just above.
-            InitCef();
+            // rejected just above. If the browser fails to start, Init fails.
+            if (!InitCef())
+                return false;
 
             GCommon.BaseData_Init(baseData);
 
@@ -302,7 +303,7 @@ namespace MarketDll
         }
 
         //CEF
-        void InitCef()
+        bool InitCef()
         {
             var settings = new CefSharp.WinForms.CefSettings();
 
@@ -327,11 +328,12 @@ namespace MarketDll
             try
             {
                 //Perform dependency check to make sure all relevant resources are in our output directory.
-                Cef.Initialize(settings, performDependencyCheck: true, browserProcessHandler: null);
+                return Cef.Initialize(settings, performDependencyCheck: true, browserProcessHandler: null);
             }
             catch (Exception ex)
             {
                 LOG("初始化异常:"+ex.Message);
+                return false;
             }
         }
 

@@ -93,6 +93,8 @@ namespace MarketDll
         private Market m_parent = null;
         private TelnetUtility m_telnetutil = new TelnetUtility();
         private Rtn_HLX2_SendMsg m_RtnHLXSendMsg = null;
+        // SetPara runs on the UI thread and the load handler's Sub on a CEF thread: one at a time.
+        private readonly object m_paralock = new object();
 
         public UserControl20(int id, Market parent, stHLXPara para, Rtn_HLX2_SendMsg rtn_HLX_SendMsg)
         {
@@ -187,10 +189,13 @@ namespace MarketDll
             }
 
             LOG("展示新行情:" + para.sInstrumentID + ";" + para.sInstrumentName);
-            // Keeps the outgoing instrument so Sub can unsubscribe it.
-            m_lastpara = m_para;
-            m_para = para;
-            Sub();
+            lock (m_paralock)
+            {
+                // Keeps the outgoing instrument so Sub can unsubscribe it.
+                m_lastpara = m_para;
+                m_para = para;
+                Sub();
+            }
         }
 
         /// <summary>
@@ -304,14 +309,14 @@ namespace MarketDll
                 // not when it is queued. The seven arguments are positional and must match
                 // Trigger_SetPara in the page: ID, name, time frame, price decimals, product ID,
                 // trading days, previous close.
-                string cmd = "Trigger_SetPara('" + HttpUtility.JavaScriptStringEncode(para.sInstrumentID) + "','" + HttpUtility.JavaScriptStringEncode(para.sInstrumentName) + "','"+ GCommon.BaseData_GetTimeFrame_Raw(m_para.sInstrumentID) + "','"+ GCommon.BaseData_GetPriceDecimal(m_para.sInstrumentID) + "','" + GCommon.BaseData_GetProductId(m_para.sInstrumentID) + "','"+ GCommon.BaseData_GetAllTradingDay(m_para.sInstrumentID).tradingday.Combine() + "','"+ preClosePrice + "')";
+                string cmd = "Trigger_SetPara('" + HttpUtility.JavaScriptStringEncode(para.sInstrumentID) + "','" + HttpUtility.JavaScriptStringEncode(para.sInstrumentName) + "','"+ GCommon.BaseData_GetTimeFrame_Raw(para.sInstrumentID) + "','"+ GCommon.BaseData_GetPriceDecimal(para.sInstrumentID) + "','" + GCommon.BaseData_GetProductId(para.sInstrumentID) + "','"+ GCommon.BaseData_GetAllTradingDay(para.sInstrumentID).tradingday.Combine() + "','"+ preClosePrice + "')";
                 ExecuteScript(ref cmd);
             }));
         }
         private void ExecuteScript(ref string cmd)
         {
             // Returns before the script has run; no result or script error comes back here.
-            webBrowser1.ExecuteScriptAsync(cmd);
+            webBrowser1?.ExecuteScriptAsync(cmd);
         }
         #endregion
 
@@ -330,7 +335,8 @@ namespace MarketDll
                     // instrument is not resent and nothing is resubscribed.
                     m_bReady = true;
                     LOG("页面加载完成:" + m_ID);
-                    Sub();
+                    lock (m_paralock)
+                        Sub();
                 }
             }
         }
@@ -412,6 +418,7 @@ namespace MarketDll
         private Market m_parent = null;
         private TelnetUtility m_telnetutil = new TelnetUtility();
         private Rtn_HLX_SendMsg m_RtnHLXSendMsg = null;
+        private readonly object m_paralock = new object();
 
         public UserControl10(int id, Market parent, stHLXPara para, Rtn_HLX_SendMsg rtn_HLX_SendMsg)
         {
@@ -490,9 +497,12 @@ namespace MarketDll
             }
 
             LOG("展示新行情:" + para.sInstrumentID + ";" + para.sInstrumentName);
-            m_lastpara = m_para;
-            m_para = para;
-            Sub();
+            lock (m_paralock)
+            {
+                m_lastpara = m_para;
+                m_para = para;
+                Sub();
+            }
         }
 
         private void Sub()
@@ -589,13 +599,13 @@ namespace MarketDll
             this.BeginInvoke(new EventHandler(delegate
             {
                 // Positional arguments; their order must match Trigger_SetPara in the HLX page.
-                string cmd = "Trigger_SetPara('" + HttpUtility.JavaScriptStringEncode(para.sInstrumentID) + "','" + HttpUtility.JavaScriptStringEncode(para.sInstrumentName) + "','"+ GCommon.BaseData_GetTimeFrame_Raw(m_para.sInstrumentID) + "','"+ GCommon.BaseData_GetPriceDecimal(m_para.sInstrumentID) + "','" + GCommon.BaseData_GetProductId(m_para.sInstrumentID)  + "','"+ GCommon.BaseData_GetAllTradingDay(m_para.sInstrumentID).tradingday.Combine() + "','"+ preClosePrice + "')";
+                string cmd = "Trigger_SetPara('" + HttpUtility.JavaScriptStringEncode(para.sInstrumentID) + "','" + HttpUtility.JavaScriptStringEncode(para.sInstrumentName) + "','"+ GCommon.BaseData_GetTimeFrame_Raw(para.sInstrumentID) + "','"+ GCommon.BaseData_GetPriceDecimal(para.sInstrumentID) + "','" + GCommon.BaseData_GetProductId(para.sInstrumentID)  + "','"+ GCommon.BaseData_GetAllTradingDay(para.sInstrumentID).tradingday.Combine() + "','"+ preClosePrice + "')";
                 ExecuteScript(ref cmd);
             }));
         }
         private void ExecuteScript(ref string cmd)
         {
-            webBrowser1.ExecuteScriptAsync(cmd);
+            webBrowser1?.ExecuteScriptAsync(cmd);
         }
         #endregion
 
@@ -608,7 +618,8 @@ namespace MarketDll
                     // Set once; a reload does not resend the instrument or resubscribe.
                     m_bReady = true;
                     LOG("页面加载完成:" + m_ID);
-                    Sub();
+                    lock (m_paralock)
+                        Sub();
                 }
             }
         }
@@ -780,7 +791,7 @@ namespace MarketDll
 
         private void ExecuteScript(ref string cmd)
         {
-            webBrowser1.ExecuteScriptAsync(cmd);
+            webBrowser1?.ExecuteScriptAsync(cmd);
         }
 
         public void Triggerfun_SendMsg(string msg)

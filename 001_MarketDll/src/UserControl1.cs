@@ -611,7 +611,7 @@ namespace MarketDll
             if(config.bShowOrderTrade_Stock != m_Config.bShowOrderTrade_Stock)
                 BeginInvoke(new EventHandler(delegate
                 {
-                    string script = "Trigger_ChangeConfig('"+eSysType.eStock.ToString()+"','" + m_Config.bShowOrderTrade_Stock.ToString() + "')";
+                    string script = "Trigger_ChangeConfig('"+eSysType.eStock.ToString()+"','" + config.bShowOrderTrade_Stock.ToString() + "')";
 
                     ExecuteScript(ref script);
                 }));
@@ -620,7 +620,7 @@ namespace MarketDll
             if (config.bShowOrderTrade_Ctp != m_Config.bShowOrderTrade_Ctp)
                 BeginInvoke(new EventHandler(delegate
                 {
-                    string script = "Trigger_ChangeConfig('"+eSysType.eCtp.ToString()+"','" + m_Config.bShowOrderTrade_Ctp.ToString() + "')";
+                    string script = "Trigger_ChangeConfig('"+eSysType.eCtp.ToString()+"','" + config.bShowOrderTrade_Ctp.ToString() + "')";
 
                     ExecuteScript(ref script);
                 }));
@@ -628,7 +628,7 @@ namespace MarketDll
             if (config.bShowOrderTrade_Credit != m_Config.bShowOrderTrade_Credit)
                 BeginInvoke(new EventHandler(delegate
                 {
-                    string script = "Trigger_ChangeConfig('" + eSysType.eCredit.ToString() + "','" + m_Config.bShowOrderTrade_Credit.ToString() + "')";
+                    string script = "Trigger_ChangeConfig('" + eSysType.eCredit.ToString() + "','" + config.bShowOrderTrade_Credit.ToString() + "')";
 
                     ExecuteScript(ref script);
                 }));
@@ -636,7 +636,7 @@ namespace MarketDll
             if (config.bShowOrderTrade_Option != m_Config.bShowOrderTrade_Option)
                 BeginInvoke(new EventHandler(delegate
                 {
-                    string script = "Trigger_ChangeConfig('" + eSysType.eOption.ToString() + "','" + m_Config.bShowOrderTrade_Option.ToString() + "')";
+                    string script = "Trigger_ChangeConfig('" + eSysType.eOption.ToString() + "','" + config.bShowOrderTrade_Option.ToString() + "')";
 
                     ExecuteScript(ref script);
                 }));
@@ -644,7 +644,7 @@ namespace MarketDll
             if (config.bShowPosition_Stock != m_Config.bShowPosition_Stock)
                 BeginInvoke(new EventHandler(delegate
                 {
-                    string script = "Trigger_ChangeConfig2('" + eSysType.eStock.ToString() + "','" + m_Config.bShowPosition_Stock.ToString() + "')";
+                    string script = "Trigger_ChangeConfig2('" + eSysType.eStock.ToString() + "','" + config.bShowPosition_Stock.ToString() + "')";
 
                     ExecuteScript(ref script);
                 }));
@@ -653,7 +653,7 @@ namespace MarketDll
             if (config.bShowPosition_Ctp != m_Config.bShowPosition_Ctp)
                 BeginInvoke(new EventHandler(delegate
                 {
-                    string script = "Trigger_ChangeConfig2('" + eSysType.eCtp.ToString() + "','" + m_Config.bShowPosition_Ctp.ToString() + "')";
+                    string script = "Trigger_ChangeConfig2('" + eSysType.eCtp.ToString() + "','" + config.bShowPosition_Ctp.ToString() + "')";
 
                     ExecuteScript(ref script);
                 }));
@@ -661,7 +661,7 @@ namespace MarketDll
             if (config.bShowPosition_Credit != m_Config.bShowPosition_Credit)
                 BeginInvoke(new EventHandler(delegate
                 {
-                    string script = "Trigger_ChangeConfig2('" + eSysType.eCredit.ToString() + "','" + m_Config.bShowPosition_Credit.ToString() + "')";
+                    string script = "Trigger_ChangeConfig2('" + eSysType.eCredit.ToString() + "','" + config.bShowPosition_Credit.ToString() + "')";
 
                     ExecuteScript(ref script);
                 }));
@@ -669,7 +669,7 @@ namespace MarketDll
             if (config.bShowPosition_Option != m_Config.bShowPosition_Option)
                 BeginInvoke(new EventHandler(delegate
                 {
-                    string script = "Trigger_ChangeConfig2('" + eSysType.eOption.ToString() + "','" + m_Config.bShowPosition_Option.ToString() + "')";
+                    string script = "Trigger_ChangeConfig2('" + eSysType.eOption.ToString() + "','" + config.bShowPosition_Option.ToString() + "')";
 
                     ExecuteScript(ref script);
                 }));
@@ -737,8 +737,9 @@ namespace MarketDll
         private void ExecuteScript(ref string cmd)
         {
             // Fire-and-forget: the page's result and any script error are not returned. Every
-            // caller first checks m_bReady, which becomes true only after webBrowser1 was created.
-            webBrowser1.ExecuteScriptAsync(cmd);
+            // caller first checks m_bReady, which becomes true only after webBrowser1 was created;
+            // a script still queued when Exit clears webBrowser1 is dropped.
+            webBrowser1?.ExecuteScriptAsync(cmd);
         }
 
         private static string JsArg(object value)

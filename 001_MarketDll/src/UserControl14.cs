@@ -111,7 +111,8 @@ namespace MarketDll
         }
         private void ExecuteScript(ref string cmd)
         {
-            CefSharp.WebBrowserExtensions.ExecuteScriptAsync(webBrowser1, cmd);
+            if (webBrowser1 != null)
+                CefSharp.WebBrowserExtensions.ExecuteScriptAsync(webBrowser1, cmd);
         }
     }
 }

@@ -122,6 +122,7 @@ namespace MarketDll
                 try
                 {
                     this.Controls.Remove(webBrowser1);
+                    webBrowser1.Dispose();
                     webBrowser1 = null;
                 }
                 catch (Exception ee)
@@ -189,7 +190,7 @@ namespace MarketDll
 
         private void ExecuteScript(ref string cmd)
         {
-            this.webBrowser1.ExecuteScriptAsync(cmd);
+            this.webBrowser1?.ExecuteScriptAsync(cmd);
         }
 
         public void Triggerfun_Result(stResultMsg msg)
@@ -324,6 +325,7 @@ namespace MarketDll
                 FileStream fs = new FileStream(localfile, FileMode.Open, FileAccess.Read);
                 StreamReader sr = new StreamReader(fs);
                 List<string> array = new List<string>();
+                using (sr)
                 while ((sLine = sr.ReadLine()) != null)
                 {
                     alllines++;

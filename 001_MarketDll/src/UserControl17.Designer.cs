@@ -108,7 +108,8 @@ namespace MarketDll
          }
 
          LOG("展示新策略:" + para.sCombOrderID + ";" + para.sInstrumentID);
-         m_lastpara = m_para;
+         if (!string.IsNullOrEmpty(m_para.sCombOrderID) && !string.IsNullOrEmpty(m_para.sInstrumentID))
+            m_lastpara = m_para;
          m_para = para;
          Sub();
       }
@@ -121,19 +122,19 @@ namespace MarketDll
          if (config.bShowOrderTrade_Stock != m_Config.bShowOrderTrade_Stock)
             this.BeginInvoke(new EventHandler(delegate
             {
-               string g_sCmd_ChangeConfig = "Trigger_ChangeConfig('" + eSysType.eStock.ToString() + "','" + m_Config.bShowOrderTrade_Stock.ToString() + "')";
+               string g_sCmd_ChangeConfig = "Trigger_ChangeConfig('" + eSysType.eStock.ToString() + "','" + config.bShowOrderTrade_Stock.ToString() + "')";
                ExecuteScript(ref g_sCmd_ChangeConfig);
             }));
          if (config.bShowOrderTrade_Ctp != m_Config.bShowOrderTrade_Ctp)
             this.BeginInvoke(new EventHandler(delegate
             {
-               string g_sCmd_ChangeConfig = "Trigger_ChangeConfig('" + eSysType.eCtp.ToString() + "','" + m_Config.bShowOrderTrade_Ctp.ToString() + "')";
+               string g_sCmd_ChangeConfig = "Trigger_ChangeConfig('" + eSysType.eCtp.ToString() + "','" + config.bShowOrderTrade_Ctp.ToString() + "')";
                ExecuteScript(ref g_sCmd_ChangeConfig);
             }));
          if (config.bShowOrderTrade_Credit != m_Config.bShowOrderTrade_Credit)
             this.BeginInvoke(new EventHandler(delegate
             {
-               string g_sCmd_ChangeConfig = "Trigger_ChangeConfig('" + eSysType.eCredit.ToString() + "','" + m_Config.bShowOrderTrade_Credit.ToString() + "')";
+               string g_sCmd_ChangeConfig = "Trigger_ChangeConfig('" + eSysType.eCredit.ToString() + "','" + config.bShowOrderTrade_Credit.ToString() + "')";
                ExecuteScript(ref g_sCmd_ChangeConfig);
             }));
 
@@ -284,7 +285,7 @@ namespace MarketDll
 
       void ExecuteScript(ref string cmd)
       {
-         webBrowser1.ExecuteScriptAsync(cmd);
+         webBrowser1?.ExecuteScriptAsync(cmd);
       }
 
       private static string JsStr(string s)
@@ -310,7 +311,7 @@ namespace MarketDll
          }
          this.BeginInvoke(new EventHandler(delegate
          {
-            string g_sCmd_SetPara = "Trigger_SetPara('" + JsStr(para.sCombOrderID) + "','" + JsStr(para.sInstrumentID) + "','" + JsStr(para.sInstrumentName) + "','" + JsStr(para.sCustomPara) + "','" + GCommon.BaseData_GetTimeFrame_Raw(m_para.sInstrumentID) + "','" + GCommon.BaseData_GetPriceDecimal(m_para.sInstrumentID) + "','" + GCommon.BaseData_GetProductId(m_para.sInstrumentID) + "','" + JsStr(preClosePrice) + "')";
+            string g_sCmd_SetPara = "Trigger_SetPara('" + JsStr(para.sCombOrderID) + "','" + JsStr(para.sInstrumentID) + "','" + JsStr(para.sInstrumentName) + "','" + JsStr(para.sCustomPara) + "','" + GCommon.BaseData_GetTimeFrame_Raw(para.sInstrumentID) + "','" + GCommon.BaseData_GetPriceDecimal(para.sInstrumentID) + "','" + GCommon.BaseData_GetProductId(para.sInstrumentID) + "','" + JsStr(preClosePrice) + "')";
             ExecuteScript(ref g_sCmd_SetPara);
          }));
       }

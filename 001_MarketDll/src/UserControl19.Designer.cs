@@ -123,7 +123,7 @@ namespace MarketDll
 
       void ExecuteScript(ref string cmd)
       {
-         webBrowser1.ExecuteScriptAsync(cmd);
+         webBrowser1?.ExecuteScriptAsync(cmd);
       }
 
       /// <summary>

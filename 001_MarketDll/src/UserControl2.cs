@@ -153,7 +153,7 @@ namespace MarketDll
         }
         private void ExecuteScript(ref string cmd)
         {
-            webBrowser1.ExecuteScriptAsync(cmd);
+            webBrowser1?.ExecuteScriptAsync(cmd);
         }
         /// <summary>
         /// An empty list sends nothing. Each value is followed by a comma, so two items give "a,b,"
@@ -233,8 +233,8 @@ namespace MarketDll
         void webBrowser1_LoadingStateChanged(object sender, LoadingStateChangedEventArgs e)
         {
             // Only the first completed load is handled. A later reload does not resubscribe or
-            // resend volumes and marks.
-            if (!e.IsLoading && !m_bReady)
+            // resend volumes and marks, and a load that completes after Exit subscribes nothing.
+            if (!e.IsLoading && !m_bReady && webBrowser1 != null)
             {
                 lock (m_ordervolumelock)
                 {

@@ -220,15 +220,15 @@ namespace MarketDll
             }
             this.BeginInvoke(new EventHandler((a, b) =>
             {
-                // The ID and name come from para, but timeframe, decimals, product and trading
-                // days are read from m_para when the queued call runs.
-                string cmd = "Trigger_SetPara('" + HttpUtility.JavaScriptStringEncode(para.sInstrumentID) + "','" + HttpUtility.JavaScriptStringEncode(para.sInstrumentName) + "','" + GCommon.BaseData_GetTimeFrame_Raw(m_para.sInstrumentID) + "','" + GCommon.BaseData_GetPriceDecimal(m_para.sInstrumentID).ToString() + "','" + GCommon.BaseData_GetProductId(m_para.sInstrumentID) + "','" + GCommon.BaseData_GetAllTradingDay(m_para.sInstrumentID).tradingday.Combine() + "','" + HttpUtility.JavaScriptStringEncode(preClosePrice) + "')";
+                // The ID and name, timeframe, decimals, product and trading days all come from
+                // para.
+                string cmd = "Trigger_SetPara('" + HttpUtility.JavaScriptStringEncode(para.sInstrumentID) + "','" + HttpUtility.JavaScriptStringEncode(para.sInstrumentName) + "','" + GCommon.BaseData_GetTimeFrame_Raw(para.sInstrumentID) + "','" + GCommon.BaseData_GetPriceDecimal(para.sInstrumentID).ToString() + "','" + GCommon.BaseData_GetProductId(para.sInstrumentID) + "','" + GCommon.BaseData_GetAllTradingDay(para.sInstrumentID).tradingday.Combine() + "','" + HttpUtility.JavaScriptStringEncode(preClosePrice) + "')";
                 ExecuteScript(ref cmd);
             }));
         }
         private void ExecuteScript(ref string cmd)
         {
-            webBrowser1.ExecuteScriptAsync(cmd);
+            webBrowser1?.ExecuteScriptAsync(cmd);
         }
         void webBrowser1_LoadingStateChanged(object sender, LoadingStateChangedEventArgs e)
         {

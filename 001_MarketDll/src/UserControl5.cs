@@ -155,7 +155,7 @@ namespace MarketDll
         }
         private void ExecuteScript(ref string cmd)
         {
-            webBrowser1.ExecuteScriptAsync(cmd);
+            webBrowser1?.ExecuteScriptAsync(cmd);
         }
         /// <summary>
         /// Nothing is sent for an empty list. Every entry ends with a comma, so two entries give

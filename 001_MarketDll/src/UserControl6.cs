@@ -359,7 +359,7 @@ namespace MarketDll
         #region 脚本调用
         private void ExecuteScript(ref string cmd)
         {
-            webBrowser1.ExecuteScriptAsync(cmd);
+            webBrowser1?.ExecuteScriptAsync(cmd);
         }
         private static string JsStr(string s)
         {
