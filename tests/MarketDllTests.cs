@@ -113,6 +113,13 @@ public class MarketDllTests
         var list = new List<TradeMarkItem>();
         s05.Get_Trade("600000.SH", "123", ref list);
         Assert.Equal("0_1_0_T1", list.Single().UID);
+
+        // Unsubscribing the page drops every tag it holds, not only the first.
+        s05.Subscribe(5, "600000.SH", "456", (c, t, d, p, v, z) => got.Add(t));
+        s05.UnSubscribe(5);
+        s05.Stock_OnRtnOrder(new CTORATstpOrderField { Direction = '0', SInfo = "sk.a.456", OrderSysID = "O3" }, "n1");
+        s05.Stock_OnRtnTrade(StockTrade("T3", "O3"), "n1");
+        Assert.Single(got);
     }
 
     [Fact]
@@ -127,6 +134,18 @@ public class MarketDllTests
         s07.Credit_OnRtnOrder(new CTORATstpCreditOrderField { Direction = 'i', SInfo = "sk.b.9", OrderSysID = "C1" }, "n3");
 
         Assert.Equal(new[] { "10:00,0,400," }, got);   // margin buy 'i' counts as a buy
+    }
+
+    [Fact]
+    public void TimelineTakesVolumeChangeAgainstTheFilledGap()
+    {
+        var data = new MarketData(new List<TradingTimeFrame> { new TradingTimeFrame("09:30", "09:35") });
+        data.Add("09:31:10", new TimeItem { state = TimeItem.eState.Market, dPrice = 10, lVolume = 100 });
+        data.Add("09:34:20", new TimeItem { state = TimeItem.eState.Market, dPrice = 11, lVolume = 400 });   // 09:32 and 09:33 skipped
+
+        var list = new List<TimeItem>();
+        data.ToList(ref list);
+        Assert.Equal(new long[] { 0, 100, 0, 0, 300 }, list.Select(t => t.lVolumeChange));
     }
 
     [Fact]

@@ -12,9 +12,8 @@ namespace MarketDll
 {
     /// <summary>
     /// In-memory cache of reference tables, filled by Init. Lookups scan the lists in order, so
-    /// when a key appears twice the first match wins. Only Init and the session, decimal, product
-    /// type, product id and trading day lookups take m_lock; the remaining readers and the table
-    /// dumps read the lists without it.
+    /// when a key appears twice the first match wins. Init, every lookup and the table dumps take
+    /// m_lock, so a reload never changes a list while it is read.
     /// </summary>
     class BasedataUtility
     {
@@ -128,18 +127,17 @@ namespace MarketDll
                         m_spread_instrument.Add(key);
                     }
                 }
-            }
 
-            // These ids decide which instruments TblInstrument_FilterStock returns. They are added
-            // outside the lock, and because the set is a HashSet, calling Init again adds no
-            // duplicates.
-            m_stocklist_productidset.Add("KSH");
-            m_stocklist_productidset.Add("SHA");
-            m_stocklist_productidset.Add("SHETF");
-            m_stocklist_productidset.Add("CHINEXT");
-            m_stocklist_productidset.Add("SME");
-            m_stocklist_productidset.Add("SZA");
-            m_stocklist_productidset.Add("SZETF");
+                // These ids decide which instruments TblInstrument_FilterStock returns. Because
+                // the set is a HashSet, calling Init again adds no duplicates.
+                m_stocklist_productidset.Add("KSH");
+                m_stocklist_productidset.Add("SHA");
+                m_stocklist_productidset.Add("SHETF");
+                m_stocklist_productidset.Add("CHINEXT");
+                m_stocklist_productidset.Add("SME");
+                m_stocklist_productidset.Add("SZA");
+                m_stocklist_productidset.Add("SZETF");
+            }
         }
         /// <summary>
         /// The securities table is searched first, and the szhk table only on a miss, so a sysCode
@@ -150,25 +148,28 @@ namespace MarketDll
         {
             bool isFound = false;
 
-            foreach (var key in m_instrument_securities_extend)
+            lock (m_lock)  //锁定
             {
-                if (key.sysCode == sysCode)
-                {
-                    preClosePrice = key.preClosePrice;
-                    isFound = true;
-                    break;
-                }
-            }
-
-            if (!isFound)
-            {
-                foreach (var key in m_instrument_szhk_extend)
+                foreach (var key in m_instrument_securities_extend)
                 {
                     if (key.sysCode == sysCode)
                     {
                         preClosePrice = key.preClosePrice;
                         isFound = true;
                         break;
+                    }
+                }
+
+                if (!isFound)
+                {
+                    foreach (var key in m_instrument_szhk_extend)
+                    {
+                        if (key.sysCode == sysCode)
+                        {
+                            preClosePrice = key.preClosePrice;
+                            isFound = true;
+                            break;
+                        }
                     }
                 }
             }
@@ -183,13 +184,16 @@ namespace MarketDll
         {
             bool isFound = false;
 
-            foreach (var key in m_instrument_extend)
+            lock (m_lock)  //锁定
             {
-                if (key.sysCode == sysCode)
+                foreach (var key in m_instrument_extend)
                 {
-                    preSettlementPrice = key.preSettlementPrice;
-                    isFound = true;
-                    break;
+                    if (key.sysCode == sysCode)
+                    {
+                        preSettlementPrice = key.preSettlementPrice;
+                        isFound = true;
+                        break;
+                    }
                 }
             }
 
@@ -222,13 +226,16 @@ namespace MarketDll
         {
             bool isFound = false;
 
-            foreach (var key in m_instrument)
+            lock (m_lock)  //锁定
             {
-                if (key.sysCode == sysCode)
+                foreach (var key in m_instrument)
                 {
-                    record = key;
-                    isFound = true;
-                    break;
+                    if (key.sysCode == sysCode)
+                    {
+                        record = key;
+                        isFound = true;
+                        break;
+                    }
                 }
             }
 
@@ -546,16 +553,18 @@ namespace MarketDll
             }
         }
         /// <summary>
-        /// This lookup does not take the lock. When the code is not listed, .SH maps to SSE, .SZ to
-        /// SZSE, and anything else to SHFE.
+        /// When the code is not listed, .SH maps to SSE, .SZ to SZSE, and anything else to SHFE.
         /// </summary>
         public string GetExchangeIDbySyscode(string syscode)
         {
-            foreach (var key in m_instrument)
+            lock (m_lock)  //锁定
             {
-                if (key.sysCode == syscode)
+                foreach (var key in m_instrument)
                 {
-                    return key.exchangeId;
+                    if (key.sysCode == syscode)
+                    {
+                        return key.exchangeId;
+                    }
                 }
             }
 
@@ -573,13 +582,16 @@ namespace MarketDll
             if (string.IsNullOrEmpty(securityID)) return;
 
             stInstrument mi = new stInstrument();
-            foreach (var key in m_instrument)
+            lock (m_lock)  //锁定
             {
-                if (key.instrumentId == securityID)
+                foreach (var key in m_instrument)
                 {
-                    mi.syscode = key.sysCode;  //不接受ABC.SH 这样的输入。输入ABC 似乎没多大意义
-                    mi.name = key.instrumentName;
-                    list.Add(mi);
+                    if (key.instrumentId == securityID)
+                    {
+                        mi.syscode = key.sysCode;  //不接受ABC.SH 这样的输入。输入ABC 似乎没多大意义
+                        mi.name = key.instrumentName;
+                        list.Add(mi);
+                    }
                 }
             }
         }
@@ -599,12 +611,15 @@ namespace MarketDll
             else if (ExchangeID == '4') exchangeId = "BSE";
             else return false;
 
-            foreach (var key in m_instrument)
+            lock (m_lock)  //锁定
             {
-                if (key.instrumentId == securityID && key.exchangeId == exchangeId)
+                foreach (var key in m_instrument)
                 {
-                    syscode = key.sysCode;  //不接受ABC.SH 这样的输入。输入ABC 似乎没多大意义
-                    return true;
+                    if (key.instrumentId == securityID && key.exchangeId == exchangeId)
+                    {
+                        syscode = key.sysCode;  //不接受ABC.SH 这样的输入。输入ABC 似乎没多大意义
+                        return true;
+                    }
                 }
             }
             return false;
@@ -623,12 +638,15 @@ namespace MarketDll
             else if (ExchangeID == '4') exchangeId = "BSE";
             else return false;
 
-            foreach (var key in m_instrument)
+            lock (m_lock)  //锁定
             {
-                if (key.instrumentId == securityID && key.exchangeId == exchangeId)
+                foreach (var key in m_instrument)
                 {
-                    syscode = key.sysCode;  //不接受ABC.SH 这样的输入。输入ABC 似乎没多大意义
-                    return true;
+                    if (key.instrumentId == securityID && key.exchangeId == exchangeId)
+                    {
+                        syscode = key.sysCode;  //不接受ABC.SH 这样的输入。输入ABC 似乎没多大意义
+                        return true;
+                    }
                 }
             }
 
@@ -641,12 +659,15 @@ namespace MarketDll
         {
             if (string.IsNullOrEmpty(InstrumentID)) return false;
 
-            foreach (var key in m_instrument)
+            lock (m_lock)  //锁定
             {
-                if (key.instrumentId == InstrumentID && key.exchangeId == ExchangeID)
+                foreach (var key in m_instrument)
                 {
-                    syscode = key.sysCode;
-                    return true;
+                    if (key.instrumentId == InstrumentID && key.exchangeId == ExchangeID)
+                    {
+                        syscode = key.sysCode;
+                        return true;
+                    }
                 }
             }
 
@@ -656,27 +677,36 @@ namespace MarketDll
         {
             if (m_futures_options == null) return;
 
-            foreach (var key in m_futures_options)
+            lock (m_lock)  //锁定
             {
-                if (key.exchangeId == exchangeId) list.Add(key);
+                foreach (var key in m_futures_options)
+                {
+                    if (key.exchangeId == exchangeId) list.Add(key);
+                }
             }
         }
         public void GetFuturesOptionsByExchangeId(string exchangeId, ref List<BaseData_futures_options> list, string productId)
         {
             if (m_futures_options == null) return;
 
-            foreach (var key in m_futures_options)
+            lock (m_lock)  //锁定
             {
-                if (key.exchangeId == exchangeId && key.productId == productId) list.Add(key);
+                foreach (var key in m_futures_options)
+                {
+                    if (key.exchangeId == exchangeId && key.productId == productId) list.Add(key);
+                }
             }
         }
         public void GetEtfOptionsByContractId(string contractId, ref List<BaseData_etf_options> list)
         {
             if (m_etf_options == null) return;
 
-            foreach (var key in m_etf_options)
+            lock (m_lock)  //锁定
             {
-                if (key.contractId == contractId) list.Add(key);
+                foreach (var key in m_etf_options)
+                {
+                    if (key.contractId == contractId) list.Add(key);
+                }
             }
         }
         /// <summary>
@@ -736,260 +766,290 @@ namespace MarketDll
         {
             StringBuilder str = new StringBuilder();
 
-            foreach (var key in m_tradingday)
+            lock (m_lock)  //锁定
             {
-                str.Clear();
-                str.Append(key.exchangeId);
-                str.Append(",");
-                str.Append(key.tradingday);
-                str.Append(",");
-                str.Append(key.preTradingday);
-                str.Append(",");
-                str.Append(key.preTradingdayNextDay);
+                foreach (var key in m_tradingday)
+                {
+                    str.Clear();
+                    str.Append(key.exchangeId);
+                    str.Append(",");
+                    str.Append(key.tradingday);
+                    str.Append(",");
+                    str.Append(key.preTradingday);
+                    str.Append(",");
+                    str.Append(key.preTradingdayNextDay);
 
-                list.Add(str.ToString());
+                    list.Add(str.ToString());
+                }
             }
         }
         public void TblInstrument_ToStringList(ref List<string> list)
         {
             StringBuilder str = new StringBuilder();
 
-            foreach (var key in m_instrument)
+            lock (m_lock)  //锁定
             {
-                str.Clear();
-                str.Append(key.sysCode);
-                str.Append(",");
-                str.Append(key.exchangeId);
-                str.Append(",");
-                str.Append(key.productId);
-                str.Append(",");
-                str.Append(key.instrumentId);
-                str.Append(",");
-                str.Append(key.instrumentName);
-                str.Append(",");
-                str.Append(key.instrumentAbbr);
+                foreach (var key in m_instrument)
+                {
+                    str.Clear();
+                    str.Append(key.sysCode);
+                    str.Append(",");
+                    str.Append(key.exchangeId);
+                    str.Append(",");
+                    str.Append(key.productId);
+                    str.Append(",");
+                    str.Append(key.instrumentId);
+                    str.Append(",");
+                    str.Append(key.instrumentName);
+                    str.Append(",");
+                    str.Append(key.instrumentAbbr);
 
-                list.Add(str.ToString());
+                    list.Add(str.ToString());
+                }
             }
         }
         public void TblInstrumentExtend_ToStringList(ref List<string> list)
         {
             StringBuilder str = new StringBuilder();
-            foreach (var key in m_instrument_extend)
+            lock (m_lock)  //锁定
             {
-                str.Clear();
-                str.Append(key.sysCode);
-                str.Append(",");
-                str.Append(key.exchangeId);
-                str.Append(",");
-                str.Append(key.productId);
-                str.Append(",");
-                str.Append(key.isMainInstrument);
-                str.Append(",");
-                str.Append(key.isSubMainInstrument);
-                str.Append(",");
-                str.Append(key.avgOpenInterest);
-                str.Append(",");
-                str.Append(key.preSettlementPrice);
-                str.Append(",");
-                str.Append(key.preClosePrice);
-                str.Append(",");
-                str.Append(key.isNearDelivery);
-                str.Append(",");
-                str.Append(key.isOptionsUnderlyingInstr);
-                str.Append(",");
-                str.Append(key.isOptionsMainUnderlyingInstr);
-                str.Append(",");
-                str.Append(key.preOpenInterest);
+                foreach (var key in m_instrument_extend)
+                {
+                    str.Clear();
+                    str.Append(key.sysCode);
+                    str.Append(",");
+                    str.Append(key.exchangeId);
+                    str.Append(",");
+                    str.Append(key.productId);
+                    str.Append(",");
+                    str.Append(key.isMainInstrument);
+                    str.Append(",");
+                    str.Append(key.isSubMainInstrument);
+                    str.Append(",");
+                    str.Append(key.avgOpenInterest);
+                    str.Append(",");
+                    str.Append(key.preSettlementPrice);
+                    str.Append(",");
+                    str.Append(key.preClosePrice);
+                    str.Append(",");
+                    str.Append(key.isNearDelivery);
+                    str.Append(",");
+                    str.Append(key.isOptionsUnderlyingInstr);
+                    str.Append(",");
+                    str.Append(key.isOptionsMainUnderlyingInstr);
+                    str.Append(",");
+                    str.Append(key.preOpenInterest);
 
-                list.Add(str.ToString());
+                    list.Add(str.ToString());
+                }
             }
         }
         public void TblInstrumentSecuritiesExtend_ToStringList(ref List<string> list)
         {
             StringBuilder str = new StringBuilder();
-            foreach (var key in m_instrument_securities_extend)
+            lock (m_lock)  //锁定
             {
-                str.Clear();
-                str.Append(key.sysCode);
-                str.Append(",");
-                str.Append(key.preClosePrice);
-                str.Append(",");
-                str.Append(key.isCrdBuyUnderlying);
-                str.Append(",");
-                str.Append(key.isCrdSellUnderlying);
+                foreach (var key in m_instrument_securities_extend)
+                {
+                    str.Clear();
+                    str.Append(key.sysCode);
+                    str.Append(",");
+                    str.Append(key.preClosePrice);
+                    str.Append(",");
+                    str.Append(key.isCrdBuyUnderlying);
+                    str.Append(",");
+                    str.Append(key.isCrdSellUnderlying);
 
-                list.Add(str.ToString());
+                    list.Add(str.ToString());
+                }
             }
         }
         public void TblInstrumentSzhkExtend_ToStringList(ref List<string> list)
         {
             StringBuilder str = new StringBuilder();
-            foreach (var key in m_instrument_szhk_extend)
+            lock (m_lock)  //锁定
             {
-                str.Clear();
-                str.Append(key.sysCode);
-                str.Append(",");
-                str.Append(key.preClosePrice);
-                str.Append(",");
-                str.Append(key.roundLot);
-                str.Append(",");
-                str.Append(key.bidRate);
-                str.Append(",");
-                str.Append(key.offerRate);
-                str.Append(",");
-                str.Append(key.midPointRate);
+                foreach (var key in m_instrument_szhk_extend)
+                {
+                    str.Clear();
+                    str.Append(key.sysCode);
+                    str.Append(",");
+                    str.Append(key.preClosePrice);
+                    str.Append(",");
+                    str.Append(key.roundLot);
+                    str.Append(",");
+                    str.Append(key.bidRate);
+                    str.Append(",");
+                    str.Append(key.offerRate);
+                    str.Append(",");
+                    str.Append(key.midPointRate);
 
-                list.Add(str.ToString());
+                    list.Add(str.ToString());
+                }
             }
         }
         public void TblInstrumentFuturesMain_ToStringList(ref List<string> list)
         {
             StringBuilder str = new StringBuilder();
-            foreach (var key in m_instrument_futures_main)
+            lock (m_lock)  //锁定
             {
-                str.Clear();
-                str.Append(key.sysCode);
-                str.Append(",");
-                str.Append(key.exchangeId);
-                str.Append(",");
-                str.Append(key.productId);
-                str.Append(",");
-                str.Append(key.instrumentId);
-                str.Append(",");
-                str.Append(key.instrumentName);
-                str.Append(",");
-                str.Append(key.instrumentAbbr);
+                foreach (var key in m_instrument_futures_main)
+                {
+                    str.Clear();
+                    str.Append(key.sysCode);
+                    str.Append(",");
+                    str.Append(key.exchangeId);
+                    str.Append(",");
+                    str.Append(key.productId);
+                    str.Append(",");
+                    str.Append(key.instrumentId);
+                    str.Append(",");
+                    str.Append(key.instrumentName);
+                    str.Append(",");
+                    str.Append(key.instrumentAbbr);
 
-                list.Add(str.ToString());
+                    list.Add(str.ToString());
+                }
             }
         }
         public void TblEtfOptions_ToStringList(ref List<string> list)
         {
             StringBuilder str = new StringBuilder();
-            foreach (var key in m_etf_options)
+            lock (m_lock)  //锁定
             {
-                str.Clear();
-                str.Append(key.sysCode);
-                str.Append(",");
-                str.Append(key.exchangeId);
-                str.Append(",");
-                str.Append(key.productId);
-                str.Append(",");
-                str.Append(key.contractId);
-                str.Append(",");
-                str.Append(key.instrumentId);
-                str.Append(",");
-                str.Append(key.strikePrice);
-                str.Append(",");
-                str.Append(key.changeVersion);
-                str.Append(",");
-                str.Append(key.changeVersionValue);
-                str.Append(",");
-                str.Append(key.optionsType);
-                str.Append(",");
-                str.Append(key.expireDate);
+                foreach (var key in m_etf_options)
+                {
+                    str.Clear();
+                    str.Append(key.sysCode);
+                    str.Append(",");
+                    str.Append(key.exchangeId);
+                    str.Append(",");
+                    str.Append(key.productId);
+                    str.Append(",");
+                    str.Append(key.contractId);
+                    str.Append(",");
+                    str.Append(key.instrumentId);
+                    str.Append(",");
+                    str.Append(key.strikePrice);
+                    str.Append(",");
+                    str.Append(key.changeVersion);
+                    str.Append(",");
+                    str.Append(key.changeVersionValue);
+                    str.Append(",");
+                    str.Append(key.optionsType);
+                    str.Append(",");
+                    str.Append(key.expireDate);
 
-                list.Add(str.ToString());
+                    list.Add(str.ToString());
+                }
             }
         }
         public void TblSpreadInstrument_ToStringList(ref List<string> list)
         {
             StringBuilder str = new StringBuilder();
-            foreach (var key in m_spread_instrument)
+            lock (m_lock)  //锁定
             {
-                str.Clear();
-                str.Append(key.sysCode);
-                str.Append(",");
-                str.Append(key.exchangeId);
-                str.Append(",");
-                str.Append(key.productId);
-                str.Append(",");
-                str.Append(key.instrumentId);
-                str.Append(",");
-                str.Append(key.instrumentName);
-                str.Append(",");
-                str.Append(key.instrumentAbbr);
-                str.Append(",");
-                str.Append(key.isMaxMarginSideAlgorithm);
-                str.Append(",");
-                str.Append(key.endDate);
-                str.Append(",");
-                str.Append(key.status);
-                str.Append(",");
-                str.Append(key.leftLegSysCode);
-                str.Append(",");
-                str.Append(key.leftLegInstrumentId);
-                str.Append(",");
-                str.Append(key.leftLegExchangeId);
-                str.Append(",");
-                str.Append(key.rightLegSysCode);
-                str.Append(",");
-                str.Append(key.rightLegInstrumentId);
-                str.Append(",");
-                str.Append(key.rightLegExchangeId);
-                str.Append(",");
-                str.Append(key.hotLegSysCode);
-                str.Append(",");
-                str.Append(key.isTrading);
-                str.Append(",");
-                str.Append(key.tradingType);
+                foreach (var key in m_spread_instrument)
+                {
+                    str.Clear();
+                    str.Append(key.sysCode);
+                    str.Append(",");
+                    str.Append(key.exchangeId);
+                    str.Append(",");
+                    str.Append(key.productId);
+                    str.Append(",");
+                    str.Append(key.instrumentId);
+                    str.Append(",");
+                    str.Append(key.instrumentName);
+                    str.Append(",");
+                    str.Append(key.instrumentAbbr);
+                    str.Append(",");
+                    str.Append(key.isMaxMarginSideAlgorithm);
+                    str.Append(",");
+                    str.Append(key.endDate);
+                    str.Append(",");
+                    str.Append(key.status);
+                    str.Append(",");
+                    str.Append(key.leftLegSysCode);
+                    str.Append(",");
+                    str.Append(key.leftLegInstrumentId);
+                    str.Append(",");
+                    str.Append(key.leftLegExchangeId);
+                    str.Append(",");
+                    str.Append(key.rightLegSysCode);
+                    str.Append(",");
+                    str.Append(key.rightLegInstrumentId);
+                    str.Append(",");
+                    str.Append(key.rightLegExchangeId);
+                    str.Append(",");
+                    str.Append(key.hotLegSysCode);
+                    str.Append(",");
+                    str.Append(key.isTrading);
+                    str.Append(",");
+                    str.Append(key.tradingType);
 
-                list.Add(str.ToString());
+                    list.Add(str.ToString());
+                }
             }
         }
         public void TblFuturesOptions_ToStringList(ref List<string> list)
         {
             StringBuilder str = new StringBuilder();
-            foreach (var key in m_futures_options)
+            lock (m_lock)  //锁定
             {
-                str.Clear();
-                str.Append(key.sysCode);
-                str.Append(",");
-                str.Append(key.exchangeId);
-                str.Append(",");
-                str.Append(key.productId);
-                str.Append(",");
-                str.Append(key.contractId);
-                str.Append(",");
-                str.Append(key.instrumentId);
-                str.Append(",");
-                str.Append(key.strikePrice);
-                str.Append(",");
-                str.Append(key.optionsType);
-                str.Append(",");
-                str.Append(key.expireDate);
-                str.Append(",");
-                str.Append(key.isAtTheMoneyOption);
+                foreach (var key in m_futures_options)
+                {
+                    str.Clear();
+                    str.Append(key.sysCode);
+                    str.Append(",");
+                    str.Append(key.exchangeId);
+                    str.Append(",");
+                    str.Append(key.productId);
+                    str.Append(",");
+                    str.Append(key.contractId);
+                    str.Append(",");
+                    str.Append(key.instrumentId);
+                    str.Append(",");
+                    str.Append(key.strikePrice);
+                    str.Append(",");
+                    str.Append(key.optionsType);
+                    str.Append(",");
+                    str.Append(key.expireDate);
+                    str.Append(",");
+                    str.Append(key.isAtTheMoneyOption);
 
-                list.Add(str.ToString());
+                    list.Add(str.ToString());
+                }
             }
         }
         public void TblProduct_ToStringList(ref List<string> list)
         {
             StringBuilder str = new StringBuilder();
-            foreach (var key in m_product)
+            lock (m_lock)  //锁定
             {
-                str.Clear();
-                str.Append(key.exchangeId);
-                str.Append(",");
-                str.Append(key.productId);
-                str.Append(",");
-                str.Append(key.productName);
-                str.Append(",");
-                str.Append(key.productType);
-                str.Append(",");
-                str.Append(key.productTypeName);
-                str.Append(",");
-                str.Append(key.priceTick);
-                str.Append(",");
-                str.Append(key.priceDecimal);
-                str.Append(",");
-                str.Append(key.volumeMultiple);
-                str.Append(",");
-                str.Append(key.segment);
+                foreach (var key in m_product)
+                {
+                    str.Clear();
+                    str.Append(key.exchangeId);
+                    str.Append(",");
+                    str.Append(key.productId);
+                    str.Append(",");
+                    str.Append(key.productName);
+                    str.Append(",");
+                    str.Append(key.productType);
+                    str.Append(",");
+                    str.Append(key.productTypeName);
+                    str.Append(",");
+                    str.Append(key.priceTick);
+                    str.Append(",");
+                    str.Append(key.priceDecimal);
+                    str.Append(",");
+                    str.Append(key.volumeMultiple);
+                    str.Append(",");
+                    str.Append(key.segment);
 
-                list.Add(str.ToString());
+                    list.Add(str.ToString());
+                }
             }
         }
 
@@ -999,16 +1059,22 @@ namespace MarketDll
         /// </summary>
         public void TblInstrument_FilterStock(ref List<BaseData_instrument> list)
         {
-            foreach (var key in m_instrument)
+            lock (m_lock)  //锁定
             {
-                if (m_stocklist_productidset.Contains(key.productId)) list.Add(key);
+                foreach (var key in m_instrument)
+                {
+                    if (m_stocklist_productidset.Contains(key.productId)) list.Add(key);
+                }
             }
         }
         public void TblInstrument_GetAllSyscode(ref List<string> list)
         {
-            foreach (var key in m_instrument)
+            lock (m_lock)  //锁定
             {
-                list.Add(key.sysCode);
+                foreach (var key in m_instrument)
+                {
+                    list.Add(key.sysCode);
+                }
             }
         }
         /// <summary>
@@ -1019,11 +1085,14 @@ namespace MarketDll
         {
             if (syscode.Length == 0) return false;
 
-            foreach (var key in m_instrument)
+            lock (m_lock)  //锁定
             {
-                if (syscode == key.sysCode)
+                foreach (var key in m_instrument)
                 {
-                    return true;
+                    if (syscode == key.sysCode)
+                    {
+                        return true;
+                    }
                 }
             }
 

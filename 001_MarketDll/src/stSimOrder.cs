@@ -24,6 +24,8 @@ namespace MarketDll
                 return false;
             if (a.volume != b.volume)
                 return false;
+            if (a.actionday != b.actionday)
+                return false;
             if (a.ordertime != b.ordertime)
                 return false;
             if (a.tradetime != b.tradetime)

@@ -205,12 +205,12 @@ namespace MarketDll.Network
             try
             {
                 // A tick for an earlier minute recomputes the volume changes up to the last valid
-                // slot. Slots between them that were never filled copy the previous slot's values.
+                // slot. Slots between them that were never filled first copy the previous slot's
+                // values.
                 if (pos < m_LastValidPos) //填充前置数据
                 {
                     for (int i = pos + 1; i <= m_LastValidPos; i++)
                     {
-                        m_list[i].lVolumeChange = m_list[i].lVolume - m_list[i - 1].lVolume;
                         if (m_list[i].state != TimeItem.eState.Query && m_list[i].state != TimeItem.eState.Market)
                         {
                             m_list[i].lVolume = m_list[i - 1].lVolume;
@@ -219,6 +219,7 @@ namespace MarketDll.Network
                             m_list[i].dPreCloseProce = m_list[i - 1].dPreCloseProce;
                             m_list[i].dPreSettlementPrice = m_list[i - 1].dPreSettlementPrice;
                         }
+                        m_list[i].lVolumeChange = m_list[i].lVolume - m_list[i - 1].lVolume;
                     }
                 }
                 else if (pos > m_LastValidPos + 1)  //填充后置数据
@@ -282,6 +283,10 @@ namespace MarketDll.Network
                             item.dPreSettlementPrice = firstvalid.dPreSettlementPrice;
                         }
                     }
+                    // CopyValue took the tick's change against the empty slot before it; take it
+                    // again against the filled gap.
+                    if (firstvalid != null && value.state == TimeItem.eState.Market)
+                        value.lVolumeChange = value.lVolume - firstvalid.lVolume;
                 }
 
             }

@@ -61,7 +61,7 @@ namespace MarketDll.OrderMark
             }
         }
         /// <summary>
-        /// Removes only the first entry with this id; other entries with the same id stay.
+        /// Removes every entry with this id.
         /// </summary>
         public void Remove(int id)
         {
@@ -72,7 +72,6 @@ namespace MarketDll.OrderMark
                     if (item.Key.id == id)
                     {
                         m_tradefuncs.Remove(item.Key);
-                        return;
                     }
                 }
             }

@@ -45,8 +45,7 @@ namespace MarketDll.OrderMark
         triggerfun_AddOrderMark m_addordermark = null;
         triggerfun_RemoveOrderMark m_removeordermark = null;
 		/// <summary>
-		/// The locks are static, so every instance shares them. m_orderdata is also locked on
-		/// itself in NeedProcessOrder, which is a different lock from the one AddOrder takes.
+		/// The locks are static, so every instance shares them.
 		/// </summary>
 		private static readonly object m_orderlock = new object();
         private static readonly object m_tradelock = new object();
@@ -83,29 +82,35 @@ namespace MarketDll.OrderMark
         }
 		public void Subscribe(string syscode)
 		{
-			m_sublist.Add(syscode);
+			lock (m_sublist) m_sublist.Add(syscode);
 		}
 		public void Unsubscribe(string syscode)
 		{
-			m_sublist.Remove(syscode);
+			lock (m_sublist) m_sublist.Remove(syscode);
 		}
 		private bool IsSyscodeInList(string syscode)
 		{
-			return m_sublist.Contains(syscode);
+			lock (m_sublist) return m_sublist.Contains(syscode);
 		}
         //退出登陆的时候 删除自己绑定node的系统委托，成交数据
         public void Logout(stSysNode sysnode)
         {
             int num_delorder = 0;
             int num_deltrade = 0;
-            foreach (var item in m_orderdata)
+            lock (m_orderlock)
             {
-                item.Value.ClearSys(sysnode, ref num_delorder);
+                foreach (var item in m_orderdata)
+                {
+                    item.Value.ClearSys(sysnode, ref num_delorder);
+                }
             }
             LOG("删除" + sysnode.sys.ToString() + "-" + sysnode.node.ToString() + "系统委托数据" + num_delorder + "条", eMarkType.eDefault);
-            foreach (var item in m_tradedata)
+            lock (m_tradelock)
             {
-                item.Value.ClearSys(sysnode, ref num_deltrade);
+                foreach (var item in m_tradedata)
+                {
+                    item.Value.ClearSys(sysnode, ref num_deltrade);
+                }
             }
             LOG("删除" + sysnode.sys.ToString() + "-" + sysnode.node.ToString() + "系统成交数据" + num_deltrade + "条", eMarkType.eDefault);
 
@@ -116,7 +121,7 @@ namespace MarketDll.OrderMark
         /// </summary>
         private bool NeedProcessOrder(string syscode,string key)
         {
-            lock (m_orderdata)
+            lock (m_orderlock)
             {
                 if (!m_orderdata.ContainsKey(syscode))
                 {

@@ -87,15 +87,17 @@ namespace MarketDll.OrderMark
         }
 
         /// <summary>
-        /// Walks m_tradedata outside m_tradelock, so a trade added at the same moment can change
-        /// the dictionary during the loop; count totals the removed rows across all keys.
+        /// Walks m_tradedata under m_tradelock; count totals the removed rows across all keys.
         /// </summary>
         public void Logout(stSysNode sysnode)
         {
             int count = 0;
-            foreach (KeyValuePair<stS05TradeKey, MarkData_Trade> kvp in m_tradedata)
+            lock (m_tradelock)
             {
-                kvp.Value.ClearSys(sysnode,ref count);
+                foreach (KeyValuePair<stS05TradeKey, MarkData_Trade> kvp in m_tradedata)
+                {
+                    kvp.Value.ClearSys(sysnode,ref count);
+                }
             }
             LOG("删除"+sysnode.sys.ToString()+"-"+sysnode.node.ToString()+"系统成交数据" + count.ToString() + "条", eMarkType.eDefault);
         }
@@ -188,8 +190,7 @@ namespace MarketDll.OrderMark
             {
                 if (m_tradedata.ContainsKey(key))
                 {
-                    // bNew reports whether the UID was new, but pages are notified either way, so
-                    // a repeated trade is pushed again.
+                    // bNew reports whether the UID was new; a repeated trade is not pushed again.
                     m_tradedata[key].Add(item, out bNew);
                 }
                 else
@@ -200,6 +201,8 @@ namespace MarketDll.OrderMark
                     m_tradedata.Add(key, td);
                 }
             }
+            if (!bNew)
+                return;
             //推送显示
             List<triggerfun_TradeMark_NoSys> funlist = new List<triggerfun_TradeMark_NoSys>();
             m_triggerMap.GetTriggers(key, ref funlist);

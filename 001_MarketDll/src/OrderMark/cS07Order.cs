@@ -90,11 +90,13 @@ namespace MarketDll.OrderMark
         /// <param name="sysnode"></param>
         public void Logout(stSysNode sysnode)
         {
-            // Iterates m_tradedata without taking m_tradelock.
             int count = 0;
-            foreach (KeyValuePair<stS05TradeKey, MarkData_Trade> kvp in m_tradedata)
+            lock (m_tradelock)
             {
-                kvp.Value.ClearSys(sysnode, ref count);
+                foreach (KeyValuePair<stS05TradeKey, MarkData_Trade> kvp in m_tradedata)
+                {
+                    kvp.Value.ClearSys(sysnode, ref count);
+                }
             }
             LOG("删除" + sysnode.sys.ToString() + "-" + sysnode.node.ToString() + "系统成交数据" + count.ToString() + "条", eMarkType.eDefault);
         }
@@ -160,6 +162,8 @@ namespace MarketDll.OrderMark
                     m_tradedata.Add(key, td);
                 }
             }
+            if (!bNew)
+                return;
             //推送显示
             List<triggerfun_TradeMark_NoSys> funlist = new List<triggerfun_TradeMark_NoSys>();
             m_triggerMap.GetTriggers(key, ref funlist);
