@@ -186,9 +186,14 @@ namespace MarketLite.Network
         }
         private void SendAllSub()
         {
-            foreach (var i in m_subSet)
+            // m_subSet is read and changed under m_lockSend, since callers subscribe from their own
+            // threads.
+            lock (m_lockSend)
             {
-                SendMsg(MsgFun.Build_Subscribe(m_id, i));
+                foreach (var i in m_subSet)
+                {
+                    SendMsg(MsgFun.Build_Subscribe(m_id, i));
+                }
             }
             LOG("重新订阅行情(总数" + m_subSet.Count() + ")");
         }
@@ -362,7 +367,10 @@ namespace MarketLite.Network
             LOG("订阅分时推送:" + syscode);
             // The code is recorded even though the send is only queued, so it is resubscribed
             // after every reconnect.
-            m_subSet.Add(syscode);
+            lock (m_lockSend)
+            {
+                m_subSet.Add(syscode);
+            }
         }
         public void Subscribe_M(List<string> list)
         {
@@ -377,9 +385,12 @@ namespace MarketLite.Network
             }
             SendMsg(MsgFun.Build_Subscribe(m_id, list));
             LOG("订阅分时推送:数量:" + list.Count());
-            foreach (var i in list)
+            lock (m_lockSend)
             {
-                m_subSet.Add(i);
+                foreach (var i in list)
+                {
+                    m_subSet.Add(i);
+                }
             }
         }
         public void UnSubscribe_M(string syscode)
@@ -394,7 +405,10 @@ namespace MarketLite.Network
             }
             SendMsg(MsgFun.Build_UnSubscribe(m_id, syscode));
             LOG("退订分时推送:" + syscode);
-            m_subSet.Remove(syscode);
+            lock (m_lockSend)
+            {
+                m_subSet.Remove(syscode);
+            }
         }
         public void UnSubscribe_M(List<string> list)
         {
@@ -409,9 +423,12 @@ namespace MarketLite.Network
             }
             SendMsg(MsgFun.Build_UnSubscribe(m_id, list));
             LOG("退订分时推送:数量:" + list.Count());
-            foreach (var i in list)
+            lock (m_lockSend)
             {
-                m_subSet.Remove(i);
+                foreach (var i in list)
+                {
+                    m_subSet.Remove(i);
+                }
             }
         }
         public void Subscribe_K(string instrumentid, eKDataType subtype, string startdate, string enddate)
