@@ -182,6 +182,41 @@ public class MarketLiteTests
     }
 
     [Fact]
+    public void TelnetLoginSendsUserAndPassword()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var got = new List<string>();
+        var server = new Thread(() =>
+        {
+            using (var c = listener.AcceptTcpClient())
+            {
+                var ns = c.GetStream();
+                ns.ReadTimeout = 5000;
+                var reader = new System.IO.StreamReader(ns);
+                foreach (var prompt in new[] { "login: ", "Password: ", "$ " })
+                {
+                    Thread.Sleep(50);
+                    var b = System.Text.Encoding.ASCII.GetBytes(prompt);
+                    ns.Write(b, 0, b.Length);
+                    if (prompt != "$ ") got.Add(reader.ReadLine());
+                }
+                Thread.Sleep(500);
+            }
+        }) { IsBackground = true };
+        server.Start();
+        try
+        {
+            Assert.Equal("$", new TelnetClient().Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port, "user", "pw", 300));
+            Assert.Equal(new[] { "user", "pw" }, got);
+        }
+        finally
+        {
+            listener.Stop();
+        }
+    }
+
+    [Fact]
     public void BaseDataLookups()
     {
         var data = new BaseData();

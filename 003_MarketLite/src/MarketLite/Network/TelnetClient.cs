@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 
 namespace MarketLite.Network
 {
@@ -97,24 +98,29 @@ namespace MarketLite.Network
         }
 
         /// <summary>
-        /// The login steps run only when the text returned by Connect ends with the login prompt;
-        /// otherwise the connect result is returned unchanged.
+        /// The login steps run only when the text the server sends within waitTime of the connect
+        /// ends with the login prompt; otherwise that text, or the connect error, is returned.
         /// </summary>
         public string Connect(string hostname, int port, string username, string password, int waitTime = 1000)
         {
             string Prompt = string.Empty;
             bool success;
             Prompt = this.Connect(hostname, port, out success);
+            if (success)
+            {
+                Thread.Sleep(waitTime);
+                Prompt = this.Receive();
+            }
 
             if (this.Connected && Prompt.EndsWith(LoginPrompt))
             {
-                Send(username, waitTime);
+                Send(username + "\r\n", waitTime);
 
                 Prompt = this.Receive();
                 if (Prompt.EndsWith(PasswordPrompt))
                 {
                     // The password is written but only the mask is logged.
-                    this.Send(password, waitTime, "******");
+                    this.Send(password + "\r\n", waitTime, "******");
 
                     Prompt = this.Receive();
                     if (!Prompt.EndsWith("$"))
@@ -245,6 +251,8 @@ namespace MarketLite.Network
             if (bRet)
             {
                 GCommon.LOG(logText, 1);
+                // Waits so that a Receive right after the send finds the server's reply.
+                Thread.Sleep(waitTime);
             }
             else
             {
