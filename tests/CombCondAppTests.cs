@@ -1,12 +1,18 @@
 using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using CombCondApp;
+using Com.Syvilor.Ftd.Fields;
 using Jallazo.Common;
 using MarketLite.Network;
 using MarketServer;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Starway.Common.MetaData;
 using Starway.Common.Utility;
 using Xunit;
 
@@ -147,6 +153,80 @@ public class CombCondAppTests : IClassFixture<CombCondAppTests.Feed>
         {
             mgr.Dispose();
         }
+    }
+
+    [Fact]
+    public void CrossConditionsFireInTheirConfiguredDirection()
+    {
+        // Code 0 is the downward (death) cross, 1 the upward (golden) one: MA5 of hours, MACD of
+        // days, KDJ of 15 minutes.
+        string conds = "";
+        foreach (var c in new[] { "\"CondType\":\"6\",\"IndexLevel\":\"0\",\"MALevel\":\"0\",\"MAParam\":\"0\",\"MACond\":",
+            "\"CondType\":\"7\",\"IndexLevel\":\"3\",\"IndexLocation\":\"0\",\"IndexCond\":", "\"CondType\":\"8\",\"IndexLevel\":\"6\",\"IndexCond\":" })
+            conds += ",{" + c + "\"0\"},{" + c + "\"1\"}";
+        var msg = JsonConvert.DeserializeObject<CombCondMessage>(Set("STK_COMB_COND", SwBaseDataHelper.LoadSwBaseCfg().SwMarketPort, conds.Substring(1)));
+        var monitor = new CombCondMonitor();
+        monitor.UpdateStkCombCond(msg);
+        var x = msg.CombCondDatas[0].Conds;
+        Assert.True(WaitFor(() => x.All(c => c.CondValue != null)));
+        Thread.Sleep(1200);
+        monitor.Dispose();
+        // Yesterday's last hour closed at 10.00 under its average; today's 10.25 stands above it.
+        Assert.False(x[0].IsTrigger);
+        Assert.True(x[1].IsTrigger);
+        for (int i = 2; i < 6; i += 2)
+        {
+            var v = x[i].CondValue.Split(' ').Select(s => double.Parse(s.Split(':')[1])).ToArray();
+            Assert.True(x[i].IsTrigger || x[i + 1].IsTrigger);
+            Assert.Equal(v[0] < v[1], x[i].IsTrigger);
+            Assert.Equal(v[0] > v[1], x[i + 1].IsTrigger);
+        }
+    }
+
+    [Fact]
+    public void BarsBuiltFromTicksAddUpToTheDayVolume()
+    {
+        var mgr = new MarketLiteManager();
+        string file = Path.GetTempFileName();
+        Server server = null;
+        try
+        {
+            // The stand-in's clock stands still, so the week's bar keeps its volume however many
+            // ticks arrive.
+            Assert.True(WaitFor(() => mgr.CalcUpdownper("600000.SH", eKDataType.KDATA_COMBWEEK, '4') > double.MinValue));
+            Thread.Sleep(2500);
+            Assert.Equal(feed.Market.Candles(feed.Inst, 13).Last().Volume, Bars(mgr, "600000.SH_13").Last().Volume);
+
+            // A stand-in running 300 times faster from 11:00 on builds one-minute, 5-minute and
+            // hourly bars up to past 13:00 from its ticks.
+            var data = JObject.Parse(File.ReadAllText(feed.File));
+            data["ClockStartSecond"] = 5400;
+            data["ClockSpeed"] = 300;
+            File.WriteAllText(file, data.ToString());
+            server = new Server(file);
+            mgr.ModifyMarketServer("127.0.0.1", server.Start(0));
+            var types = new[] { eKDataType.KTYPE_TradeMinute1, eKDataType.KTYPE_TradeMinute, eKDataType.KTYPE_TradeMinute60 };
+            Assert.True(WaitFor(() => types.All(t => mgr.CalcUpdownper("600000.SH", t, '1') > double.MinValue)));
+            Thread.Sleep(8000);
+            server.Stop();
+            Thread.Sleep(2500);
+            var tick = mgr.GetRtMarket("600000.SH");
+            Assert.True(string.CompareOrdinal(tick.UpdateTime, "13:00") > 0);
+            foreach (var t in types)
+                Assert.Equal(tick.Volume, Bars(mgr, "600000.SH_" + (int)t).Where(k => k.ActionDay == tick.ActionDay).Sum(k => k.Volume));
+        }
+        finally
+        {
+            mgr.Dispose();
+            server?.Stop();
+            File.Delete(file);
+        }
+    }
+
+    static List<FtdcKDataField> Bars(MarketLiteManager mgr, string key)
+    {
+        var field = typeof(MarketLiteManager).GetField("candleMarket", BindingFlags.NonPublic | BindingFlags.Instance);
+        return ((ConcurrentDictionary<string, List<FtdcKDataField>>)field.GetValue(mgr))[key];
     }
 
     static double[] Ema(double[] x, int n)

@@ -63,19 +63,21 @@ namespace CombCondApp
         {
             while (ctnUpt)
             {
-                // The field is read more than once per pass, so a push landing mid-pass can switch
-                // which message is being evaluated.
-                if (stkMessage != null)
+                // Each field is read once per pass, so a push or Dispose landing mid-pass cannot
+                // switch or clear the message being evaluated.
+                var stk = stkMessage;
+                if (stk != null)
                 {
-                    marketManager.ModifyMarketServer(stkMessage.MarketIp, stkMessage.MarketPort);
+                    marketManager.ModifyMarketServer(stk.MarketIp, stk.MarketPort);
                    
-                    UpdateMessage(stkMessage);
+                    UpdateMessage(stk);
 
                 }
-                if (crtMessage != null)
+                var crt = crtMessage;
+                if (crt != null)
                 {
-                    marketManager.ModifyMarketServer(crtMessage.MarketIp, crtMessage.MarketPort);
-                    UpdateMessage(crtMessage);
+                    marketManager.ModifyMarketServer(crt.MarketIp, crt.MarketPort);
+                    UpdateMessage(crt);
                 }
                 Thread.Sleep(1000);
 
@@ -110,9 +112,9 @@ namespace CombCondApp
                 }
 
             }
-            catch
+            catch (Exception ex)
             {
-
+                LogManager.MakeLog(ex.ToString());
             }
         }
 
@@ -386,10 +388,10 @@ namespace CombCondApp
                                 {
 
                                     case '0'://下穿
-                                        ismacond = _prec <= _pma && _nma < _nprice;
+                                        ismacond = _prec >= _pma && _nma > _nprice;
                                         break;
                                     case '1'://上穿
-                                        ismacond = _prec >= _pma && _nma > _nprice;
+                                        ismacond = _prec <= _pma && _nma < _nprice;
                                         break;
 
                                 }
@@ -471,11 +473,11 @@ namespace CombCondApp
                                     {
                                         //死叉
                                         case '0':
-                                            indexiscond = isc && _dea < _dif;
+                                            indexiscond = isc && _dea > _dif;
                                             break;
                                         //金叉
                                         case '1':
-                                            indexiscond = isc && _dea > _dif;
+                                            indexiscond = isc && _dea < _dif;
                                             break;
 
                                     }
@@ -534,11 +536,11 @@ namespace CombCondApp
                                 {
                                     //死叉
                                     case '0':
-                                        indexiscond = isc && _d < _k;
+                                        indexiscond = isc && _d > _k;
                                         break;
                                     //金叉
                                     case '1':
-                                        indexiscond = isc && _d > _k;
+                                        indexiscond = isc && _d < _k;
                                         break;
 
                                 }

@@ -91,9 +91,9 @@ namespace CombCondApp
                     dumpLog(messages);
 
                 }
-                // The loop exits only after the flag is seen false, so entries queued before that
-                // point are flushed within about a second.
-                if (!ctnLog)
+                // The loop exits only once the flag is seen false with the queue empty, so entries
+                // queued before that point, the exit line among them, are all flushed.
+                if (!ctnLog && logs.IsEmpty)
                     break;
 
 

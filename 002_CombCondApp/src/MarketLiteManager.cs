@@ -18,7 +18,8 @@ namespace CombCondApp
         private readonly ConcurrentDictionary<string, FtdcDepthMarketDataField> rtMarket = new ConcurrentDictionary<string, FtdcDepthMarketDataField>();
         private readonly ConcurrentDictionary<string, List<FtdcKDataField>> candleMarket = new ConcurrentDictionary<string, List<FtdcKDataField>>();
         private readonly ConcurrentDictionary<string, List<FtdcKDataField>> candleMarketEx = new ConcurrentDictionary<string, List<FtdcKDataField>>();
-        private readonly Dictionary<string, List<string>> instTimes = new Dictionary<string, List<string>>();
+        private readonly ConcurrentDictionary<string, List<string>> instTimes = new ConcurrentDictionary<string, List<string>>();
+        private readonly ConcurrentDictionary<string, long> volumeBeforeDay = new ConcurrentDictionary<string, long>();
         private bool ctnCalcCandle = true;
         private Starway.Common.MetaData.BaseData baseData;
         private Thread calcCandleThd;
@@ -69,7 +70,10 @@ namespace CombCondApp
                 size = -1500;
             }
             this.subscribeK(instrumentid, kDataType, size);
-            return this.calcMA(instrumentid, kDataType, indexLevel, count, priceTickNum);
+            lock (this.candleMarket)
+            {
+                return this.calcMA(instrumentid, kDataType, indexLevel, count, priceTickNum);
+            }
         }
 
         /// <summary>
@@ -87,7 +91,10 @@ namespace CombCondApp
                 size = -1500;
             }
             this.subscribeK(instrumentid, kDataType, size);
-            return this.calcMACD(instrumentid, kDataType, indexLevel, macdParam, out isCross);
+            lock (this.candleMarket)
+            {
+                return this.calcMACD(instrumentid, kDataType, indexLevel, macdParam, out isCross);
+            }
         }
 
         /// <summary>
@@ -107,7 +114,10 @@ namespace CombCondApp
                 size = -1500;
             }
             this.subscribeK(instrumentid, kDataType, size);
-            return this.calcKDJ(instrumentid, kDataType, indexLevel, kdjParam, out isCross);
+            lock (this.candleMarket)
+            {
+                return this.calcKDJ(instrumentid, kDataType, indexLevel, kdjParam, out isCross);
+            }
         }
 
         /// <summary>
@@ -122,7 +132,10 @@ namespace CombCondApp
                 size = -1500;
             }
             this.subscribeK(instrumentid, kDataType, size);
-            return this.calcUpdownper(instrumentid, kDataType, period);
+            lock (this.candleMarket)
+            {
+                return this.calcUpdownper(instrumentid, kDataType, period);
+            }
         }
 
         /// <summary>
@@ -256,6 +269,7 @@ namespace CombCondApp
             this.candleMarket.Clear();
             this.candleMarketEx.Clear();
             this.instTimes.Clear();
+            this.volumeBeforeDay.Clear();
 
             stGlobalSetting gSetting = new stGlobalSetting()
             {
@@ -283,13 +297,10 @@ namespace CombCondApp
             {
                 if (marketUpdated)
                 {
-                    // The flag is cleared only after every instrument has been processed. A tick
-                    // arriving during the pass may be cleared without being applied until the next
-                    // tick sets the flag again.
-                    if (Parallel.ForEach(rtMarket.ToArray(), item => { processMarketItem(item); }).IsCompleted)
-                    {
-                        marketUpdated = false;
-                    }
+                    // The flag is cleared before the pass, so a tick arriving during the pass sets
+                    // it again and is applied by the next pass.
+                    marketUpdated = false;
+                    Parallel.ForEach(rtMarket.ToArray(), item => { processMarketItem(item); });
                 }
 
                 if (!this.ctnCalcCandle)
@@ -316,15 +327,20 @@ namespace CombCondApp
                 return;
             }
 
-            // Keys are "instrument_type", so the prefix match picks every candle series of this
-            // instrument. An instrument code that is a prefix of another code would also match
-            // that other code's series.
+            // Keys are "instrument_type", so the prefix match up to the '_' picks every candle
+            // series of this instrument and none of another code that starts with this one. A
+            // series dropped by ModifyMarketServer since the key snapshot is skipped.
             foreach (string key in this.candleMarket.Keys.ToArray())
             {
-                if (key.StartsWith(instrument))
+                List<FtdcKDataField> kval;
+                if (key.StartsWith(instrument + "_") && this.candleMarket.TryGetValue(key, out kval))
                 {
                     var ck = new CandleKey(key);
-                    this.processCandle(ck, candleMarket[key], market);
+                    // Series are changed and read only under this lock.
+                    lock (this.candleMarket)
+                    {
+                        this.processCandle(ck, kval, market);
+                    }
                 }
             }
         }
@@ -335,8 +351,9 @@ namespace CombCondApp
             if (this.instTimes.TryGetValue(ck.instrument, out times))
             {
                 // Ticks outside the trading-time grid and ticks with a zero last price are dropped
-                // so they do not distort bars.
-                if (CheckTimes_M(times, market.UpdateTime.Substring(0, 5)) == -1 || market.LastPrice == 0)
+                // so they do not distort bars, and so are ticks for a series whose history came
+                // back empty.
+                if (CheckTimes_M(times, market.UpdateTime.Substring(0, 5)) == -1 || market.LastPrice == 0 || kval.Count == 0)
                 {
                     return;
                 }
@@ -351,8 +368,7 @@ namespace CombCondApp
                     case eKDataType.KTYPE_TradeMinute1:
                         {
                             int lastIndex = kval.Count;
-                            // kval must hold at least one bar, or indexing throws. It is filled by
-                            // the history response before ticks are applied.
+                            // kval holds at least one bar here; an empty series returned above.
                             string lastTimeIndex = kval[lastIndex - 1].UpdateTime;
 
                             // History minute bars store the time from position 0, so both stamps
@@ -378,17 +394,18 @@ namespace CombCondApp
                                 }
                                 else
                                 {
-                                    // Tick Volume is cumulative for the day. The bar volume is
-                                    // that total minus the volume of the bar before the current
-                                    // one. For example, a cumulative 1200 with the prior bar at
-                                    // 1000 gives 200. On the first grid minute the cumulative
+                                    // Tick Volume is cumulative for the trading day. The bar
+                                    // volume is that total minus the day's bars before the current
+                                    // one. For example, a cumulative 1200 with earlier bars of 600
+                                    // and 400 gives 200. On the first grid minute the cumulative
                                     // value is used as is.
-                                    volume = market.Volume - kval[lastIndex - 2].Volume;
+                                    volume = market.Volume - kval.Take(lastIndex - 1).Where(x => x.TradingDay == market.TradingDay).Sum(x => x.Volume);
                                 }
 
                                 FtdcKDataField newKData = new FtdcKDataField()
                                 {
                                     ActionDay = market.ActionDay,
+                                    TradingDay = market.TradingDay,
                                     UpdateTime = market.UpdateTime,
                                     OpenPrice = open,
                                     LastPrice = market.LastPrice,
@@ -412,12 +429,13 @@ namespace CombCondApp
                                 }
                                 else
                                 {
-                                    volume = market.Volume - kval[lastIndex - 1].Volume;
+                                    volume = market.Volume - kval.Where(x => x.TradingDay == market.TradingDay).Sum(x => x.Volume);
                                 }
 
                                 FtdcKDataField newKData = new FtdcKDataField()
                                 {
                                     ActionDay = market.ActionDay,
+                                    TradingDay = market.TradingDay,
                                     UpdateTime = market.UpdateTime,
                                     OpenPrice = open,
                                     LastPrice = market.LastPrice,
@@ -462,11 +480,12 @@ namespace CombCondApp
                                 }
                                 else
                                 {
-                                    volume = market.Volume - kval[lastIndex - 2].Volume;
+                                    volume = market.Volume - kval.Take(lastIndex - 1).Where(x => x.TradingDay == market.TradingDay).Sum(x => x.Volume);
                                 }
                                 FtdcKDataField newKData = new FtdcKDataField()
                                 {
                                     ActionDay = market.ActionDay,
+                                    TradingDay = market.TradingDay,
                                     UpdateTime = kval[lastIndex - 1].UpdateTime,
                                     OpenPrice = open,
                                     LastPrice = market.LastPrice,
@@ -490,12 +509,13 @@ namespace CombCondApp
                                 }
                                 else
                                 {
-                                    volume = market.Volume - kval[lastIndex - 1].Volume;
+                                    volume = market.Volume - kval.Where(x => x.TradingDay == market.TradingDay).Sum(x => x.Volume);
                                 }
 
                                 FtdcKDataField newKData = new FtdcKDataField()
                                 {
                                     ActionDay = market.ActionDay,
+                                    TradingDay = market.TradingDay,
                                     UpdateTime = market.ActionDay + "\u00A0" + market.UpdateTime,
                                     OpenPrice = open,
                                     LastPrice = market.LastPrice,
@@ -539,11 +559,12 @@ namespace CombCondApp
                                 }
                                 else
                                 {
-                                    volume = market.Volume - kval[lastIndex - 2].Volume;
+                                    volume = market.Volume - kval.Take(lastIndex - 1).Where(x => x.TradingDay == market.TradingDay).Sum(x => x.Volume);
                                 }
                                 FtdcKDataField newKData = new FtdcKDataField()
                                 {
                                     ActionDay = market.ActionDay,
+                                    TradingDay = market.TradingDay,
                                     UpdateTime = kval[lastIndex - 1].UpdateTime,
                                     OpenPrice = open,
                                     LastPrice = market.LastPrice,
@@ -567,12 +588,13 @@ namespace CombCondApp
                                 }
                                 else
                                 {
-                                    volume = market.Volume - kval[lastIndex - 1].Volume;
+                                    volume = market.Volume - kval.Where(x => x.TradingDay == market.TradingDay).Sum(x => x.Volume);
                                 }
                                 string market_time = market.ActionDay + "\u00A0" + market.UpdateTime;
                                 FtdcKDataField newKData = new FtdcKDataField()
                                 {
                                     ActionDay = market.ActionDay,
+                                    TradingDay = market.TradingDay,
                                     UpdateTime = market_time,
                                     OpenPrice = open,
                                     LastPrice = market.LastPrice,
@@ -644,9 +666,11 @@ namespace CombCondApp
                             double high = kval[lastIndex - 1].HighestPrice > market.LastPrice ? kval[lastIndex - 1].HighestPrice : market.LastPrice;
                             double low = kval[lastIndex - 1].LowestPrice < market.LastPrice ? kval[lastIndex - 1].LowestPrice : market.LastPrice;
                             // Weekly and monthly bars are always updated in place and never
-                            // appended. Volume adds the tick's cumulative day volume onto the
-                            // stored bar's volume at every tick.
-                            long volume = market.Volume + kval[lastIndex - 1].Volume;
+                            // appended. Volume is the bar's volume before the tick's trading day,
+                            // kept from that day's first tick, plus the tick's cumulative day
+                            // volume; a history bar of that same day already holds the day so far.
+                            long volume = this.volumeBeforeDay.GetOrAdd(ck + "_" + market.TradingDay, kval[lastIndex - 1].Volume
+                                - (kval[lastIndex - 1].TradingDay == market.TradingDay ? market.Volume : 0)) + market.Volume;
                             FtdcKDataField newKData = new FtdcKDataField()
                             {
                                 ActionDay = market.ActionDay,
@@ -1332,7 +1356,10 @@ namespace CombCondApp
             this.candleMarket[key.ToString()] = instAr;
             if (kdata.KType == (byte)eKDataType.KTYPE_TradeMinute)
             {
-                this.InitCandleMarketEx(kdata.InstrumentID, instAr);
+                lock (this.candleMarket)
+                {
+                    this.InitCandleMarketEx(kdata.InstrumentID, instAr);
+                }
             }
         }
 
