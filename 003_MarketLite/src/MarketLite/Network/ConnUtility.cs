@@ -157,7 +157,7 @@ namespace MarketLite.Network
                     }
                     // A heartbeat also goes out right after a reconnect rather than waiting up to
                     // 80 s for the next slot.
-                    if (heartSeed % (80 * heartRate) == 0 || bReconnected)
+                    if (heartSeed % (ConstValue.HeartBeatInterval * heartRate) == 0 || bReconnected)
                     {
                         m_telnet.Send(MsgFun.Build_HeartBeat());
                     }
@@ -179,7 +179,7 @@ namespace MarketLite.Network
                         ParseMsg(rcvMsg);
                     }
                 }
-                Thread.Sleep(100);
+                Thread.Sleep(ConstValue.TelnetRcvSleepTime);
                 heartSeed++;
             }
             LOG("数据接收结束");
@@ -235,7 +235,7 @@ namespace MarketLite.Network
                 {
                     int nLeft = m_LeftMsg.Count();
                     // Four bytes or fewer cannot yield a frame, so wait for more data.
-                    if (nLeft <= 4)
+                    if (nLeft <= ConstValue.FTD_HEADER_LENGTH)
                     {
                         break;
                     }
@@ -244,14 +244,14 @@ namespace MarketLite.Network
                         // Frame size is the 4-byte header plus extension header plus content; e.g.
                         // exHeaderLength 6 and contentLength 100 give 110 bytes. An incomplete
                         // frame stays buffered until more bytes arrive.
-                        int nAll = 4 + ftdHeader.exHeaderLength + ftdHeader.contentLength;
+                        int nAll = ConstValue.FTD_HEADER_LENGTH + ftdHeader.exHeaderLength + ftdHeader.contentLength;
                         if (nLeft < nAll)
                         {
                             break;
                         }
                         // Passes the bytes after the 4-byte header. A decode failure still
                         // consumes the frame but marks the link unhealthy.
-                        bool bSucc = m_json.DataMain(ref ftdHeader, m_LeftMsg.GetRange(4, nAll - 4));
+                        bool bSucc = m_json.DataMain(ref ftdHeader, m_LeftMsg.GetRange(ConstValue.FTD_HEADER_LENGTH, nAll - ConstValue.FTD_HEADER_LENGTH));
                         if (!bSucc)
                         {
                             LOG("DataMain Error");

@@ -102,7 +102,7 @@ namespace MarketLite.Network
             }
             else
             {
-                LOG("[心跳错误]" + lDiff + "VS" + 120);
+                LOG("[心跳错误]" + lDiff + "VS" + ConstValue.ServerHeartBeatInterval);
                 return false;
             }
         }
@@ -129,19 +129,16 @@ namespace MarketLite.Network
             // dedicated heartbeat packet.
             SetHeartBeat();
 
-            // The extended header is copied out and removed so that the content header starts at
-            // offset 0 of buff.
+            // The extended header is removed so that the content header starts at offset 0 of buff.
             if (ftdHeader.exHeaderLength > 0 && buff.Count() >= ftdHeader.exHeaderLength)
             {
                 //数量足，offset
-                byte[] tcpExHeader = new byte[ftdHeader.exHeaderLength];
-                Array.Copy(buff.ToArray(), tcpExHeader, ftdHeader.exHeaderLength);
                 buff.RemoveRange(0, ftdHeader.exHeaderLength);
             }
 
             // Content of 22 bytes or less holds no fields after the 22-byte content header, so it
             // is accepted without being parsed.
-            if (ftdHeader.contentLength > 22 && buff.Count() >= ftdHeader.contentLength)
+            if (ftdHeader.contentLength > ConstValue.FTDC_HEADER_LENGTH && buff.Count() >= ftdHeader.contentLength)
             {
                 FtdContentHeader cHeader = new FtdContentHeader();
                 if (!MsgFun.ParseFTDCHead(ref buff, ref ftdHeader, ref cHeader))
@@ -157,7 +154,7 @@ namespace MarketLite.Network
                 }
                 // The 22-byte content header is removed only after it passes validation, so
                 // ParseContentFields sees the field data starting at offset 0.
-                buff.RemoveRange(0, 22);
+                buff.RemoveRange(0, ConstValue.FTDC_HEADER_LENGTH);
                 if (cHeader.fieldCount > 0)
                 {
                     List<FtdContentField> fields = new List<FtdContentField>(0);
@@ -456,18 +453,16 @@ namespace MarketLite.Network
                             {
                                 rsp = FtdcRspInfoField.Parser.ParseFrom(field.data);
 
-                                bool bLast5001 = false;
-                                // Chain 0x4c or 0x53 marks the final packet of a multi-part reply;
+                                // A Last or Single chain marks the final packet of a multi-part reply;
                                 // only then can the last field of this packet be the end of the
                                 // whole result.
-                                if (cHeader.chain == 0x4c || cHeader.chain == 0x53)
+                                if (cHeader.chain == eFtdcHeadChain.Last || cHeader.chain == eFtdcHeadChain.Single)
                                 {
                                     //下行的数据是不包含chain为0的消息本身的，需要在header中的chain做判断
                                     if (i == fields.Count() - 1)
                                     {
-                                        bLast5001 = true;
                                         //Error with empty
-                                        OnRspQryKData(null, rsp, requestId, bLast5001);
+                                        OnRspQryKData(null, rsp, requestId, true);
                                         continue;
                                     }
                                 }
@@ -494,7 +489,7 @@ namespace MarketLite.Network
                                 FtdcRspQryKDataField data = FtdcRspQryKDataField.Parser.ParseFrom(field.data);
 
                                 bool bLast = false;
-                                if (cHeader.chain == 0x4c || cHeader.chain == 0x53)
+                                if (cHeader.chain == eFtdcHeadChain.Last || cHeader.chain == eFtdcHeadChain.Single)
                                 {
                                     //下行的数据是不包含chain为0的消息本身的，需要在header中的chain做判断
                                     if (i == fields.Count() - 1)
@@ -520,15 +515,13 @@ namespace MarketLite.Network
                             {
                                 rsp = FtdcRspInfoField.Parser.ParseFrom(field.data);
 
-                                bool bLast5001 = false;
-                                if (cHeader.chain == 0x4c || cHeader.chain == 0x53)
+                                if (cHeader.chain == eFtdcHeadChain.Last || cHeader.chain == eFtdcHeadChain.Single)
                                 {
                                     //下行的数据是不包含chain为0的消息本身的，需要在header中的chain做判断
                                     if (i == fields.Count() - 1)
                                     {
-                                        bLast5001 = true;
                                         //Error with empty
-                                        OnRspQryTimeLine(null, rsp, requestId, bLast5001);
+                                        OnRspQryTimeLine(null, rsp, requestId, true);
                                         continue;
                                     }
                                 }
@@ -551,7 +544,7 @@ namespace MarketLite.Network
                                 FtdcRspQryTimeLineField data = FtdcRspQryTimeLineField.Parser.ParseFrom(field.data);
 
                                 bool bLast = false;
-                                if (cHeader.chain == 0x4c || cHeader.chain == 0x53)
+                                if (cHeader.chain == eFtdcHeadChain.Last || cHeader.chain == eFtdcHeadChain.Single)
                                 {
                                     //下行的数据是不包含chain为0的消息本身的，需要在header中的chain做判断
                                     if (i == fields.Count() - 1)

@@ -302,31 +302,31 @@ namespace MarketLite.Network
                         int v1 = rdbuff[i * 3];
                         int v2 = rdbuff[i * 3 + 1];
                         int v3 = rdbuff[i * 3 + 2];
-                        if (255 == v1)
+                        if ((int)Verbs.IAC == v1)
                         {
                             switch (v2)
                             {
-                                case 253:
+                                case (int)Verbs.DO:
                                     ns.WriteByte((byte)v1);
                                     // Agrees to option 1 only and refuses every other DO request.
-                                    ns.WriteByte(v3 == 1 ? (byte)251 : (byte)252);
+                                    ns.WriteByte(v3 == (int)Options.RD ? (byte)Verbs.WILL : (byte)Verbs.WONT);
                                     ns.WriteByte((byte)v3);
                                     break;
-                                case 254:
+                                case (int)Verbs.DONT:
                                     ns.WriteByte((byte)v1);
-                                    ns.WriteByte((byte)252);
+                                    ns.WriteByte((byte)Verbs.WONT);
                                     ns.WriteByte((byte)v3);
                                     break;
-                                case 251:
+                                case (int)Verbs.WILL:
                                     ns.WriteByte((byte)v1);
                                     // Accepts the server's offer of option 3 only and refuses
                                     // others.
-                                    ns.WriteByte(v3 == 3 ? (byte)253 : (byte)254);
+                                    ns.WriteByte(v3 == (int)Options.SGA ? (byte)Verbs.DO : (byte)Verbs.DONT);
                                     ns.WriteByte((byte)v3);
                                     break;
-                                case 252:
+                                case (int)Verbs.WONT:
                                     ns.WriteByte((byte)v1);
-                                    ns.WriteByte((byte)254);
+                                    ns.WriteByte((byte)Verbs.DONT);
                                     ns.WriteByte((byte)v3);
                                     break;
                             }//switch
