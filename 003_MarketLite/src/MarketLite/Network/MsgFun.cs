@@ -181,7 +181,7 @@ namespace MarketLite.Network
                 {
                     // Each tag takes 2 bytes (tag and length) plus its data; the sum is kept only
                     // modulo 256 because the header stores it in one byte.
-                    tmpExLen += ConstValue.FTD_EXHEADER_LENGTH + (int)ftdExHeader.tags[i].length;
+                    tmpExLen += ConstValue.FTD_EXHEADER_LENGTH + ftdExHeader.tags[i].length;
                 }
                 realHeader.exHeaderLength = (byte)(tmpExLen & 0xff);
             }
@@ -262,7 +262,7 @@ namespace MarketLite.Network
         /// Sum of 4-byte field headers plus payloads; example: payloads of 12 and 20 bytes give
         /// 16+24=40.
         /// </summary>
-        private static int CalculteFTDCContentLength(FtdContentField[] fields)
+        private static int CalculateFTDCContentLength(FtdContentField[] fields)
         {
             int length = 0;
             for (int i = 0; i < fields.Length; ++i)
@@ -315,7 +315,7 @@ namespace MarketLite.Network
             contentHead.transactionId = UserLoginTransactionId;
             contentHead.sequenceNumber = 0;
             contentHead.fieldCount = (short)content.fields.Length;
-            contentHead.FTDCContentLength = (short)CalculteFTDCContentLength(content.fields);
+            contentHead.FTDCContentLength = (short)CalculateFTDCContentLength(content.fields);
             contentHead.requestId = nRequestID;
 
             FtdContentMessage ftdContentMessage = new FtdContentMessage();
@@ -350,10 +350,10 @@ namespace MarketLite.Network
             contentHead.version = 1;
             contentHead.chain = eFtdcHeadChain.Last;
             contentHead.sequenceSeries = 0;
-            contentHead.transactionId = (short)FieldIDs.ReqQryKdata;
+            contentHead.transactionId = (int)FieldIDs.ReqQryKdata;
             contentHead.sequenceNumber = 0;
             contentHead.fieldCount = (short)content.fields.Length;
-            contentHead.FTDCContentLength = (short)CalculteFTDCContentLength(content.fields);
+            contentHead.FTDCContentLength = (short)CalculateFTDCContentLength(content.fields);
             contentHead.requestId = nRequestID;
 
             FtdContentMessage ftdContentMessage = new FtdContentMessage();
@@ -391,10 +391,10 @@ namespace MarketLite.Network
             contentHead.version = 1;
             contentHead.chain = eFtdcHeadChain.Last;
             contentHead.sequenceSeries = 0;
-            contentHead.transactionId = (short)FieldIDs.ReqQryKdataByCount;
+            contentHead.transactionId = (int)FieldIDs.ReqQryKdataByCount;
             contentHead.sequenceNumber = 0;
             contentHead.fieldCount = (short)content.fields.Length;
-            contentHead.FTDCContentLength = (short)CalculteFTDCContentLength(content.fields);
+            contentHead.FTDCContentLength = (short)CalculateFTDCContentLength(content.fields);
             contentHead.requestId = nRequestID;
 
             FtdContentMessage ftdContentMessage = new FtdContentMessage();
@@ -428,10 +428,10 @@ namespace MarketLite.Network
             contentHead.version = 1;
             contentHead.chain = eFtdcHeadChain.Last;
             contentHead.sequenceSeries = 0;
-            contentHead.transactionId = (short)FieldIDs.ReqQryTimeline;
+            contentHead.transactionId = (int)FieldIDs.ReqQryTimeline;
             contentHead.sequenceNumber = 0;
             contentHead.fieldCount = (short)content.fields.Length;
-            contentHead.FTDCContentLength = (short)CalculteFTDCContentLength(content.fields);
+            contentHead.FTDCContentLength = (short)CalculateFTDCContentLength(content.fields);
             contentHead.requestId = nRequestID;
 
             FtdContentMessage ftdContentMessage = new FtdContentMessage();
@@ -476,27 +476,27 @@ namespace MarketLite.Network
             {
                 try
                 {
-                    string[] fromtimestampet = sessions[0].Split(':');
-                    string[] totimestampet = sessions[sessions.Length - 1].Split(':');
-                    if (fromtimestampet.Length == 2 && totimestampet.Length == 2)
+                    string[] fromHourMinute = sessions[0].Split(':');
+                    string[] toHourMinute = sessions[sessions.Length - 1].Split(':');
+                    if (fromHourMinute.Length == 2 && toHourMinute.Length == 2)
                     {
                         long fromtime;
                         // Compares only the hour part as a string with "17:00"; two-digit hours
                         // from "18" up sort higher, so those sessions start on the previous
                         // trading day.
-                        if (string.Compare(fromtimestampet[0] , "17:00") >0)
+                        if (string.Compare(fromHourMinute[0] , "17:00") >0)
                         {
                             fromtime = GCommon.GetTimeStamp_BJ(atd.preTradingday.Year, atd.preTradingday.Month, atd.preTradingday.Day,
-                                                                    int.Parse(fromtimestampet[0]), int.Parse(fromtimestampet[1]), 0, 0);
+                                                                    int.Parse(fromHourMinute[0]), int.Parse(fromHourMinute[1]), 0, 0);
                         }
                         else
                         {
-                            fromtime = GCommon.GetTimeStamp_BJ(atd.tradingday.Year, atd.tradingday.Month, atd.tradingday.Day, int.Parse(fromtimestampet[0]), int.Parse(fromtimestampet[1]), 0, 0);
+                            fromtime = GCommon.GetTimeStamp_BJ(atd.tradingday.Year, atd.tradingday.Month, atd.tradingday.Day, int.Parse(fromHourMinute[0]), int.Parse(fromHourMinute[1]), 0, 0);
                         }
                         
                         // One extra second past the closing minute so the last bar is included.
                         long totime = GCommon.GetTimeStamp_BJ(atd.tradingday.Year, atd.tradingday.Month, atd.tradingday.Day,
-                                                                int.Parse(totimestampet[0]), int.Parse(totimestampet[1]), 1, 0);//需要确保能取全
+                                                                int.Parse(toHourMinute[0]), int.Parse(toHourMinute[1]), 1, 0);//需要确保能取全
                         return Build_QryTimeLine(reqid, instrumentId, fromtime, totime);
                     }
                     return Build_QryTimeLine_Default(reqid, instrumentId);
@@ -534,7 +534,7 @@ namespace MarketLite.Network
         FtdContent content = new FtdContent(instrumentArray.Count());
         for(int i=0;i< instrumentArray.Count();++i)
         {
-            Com.Syvilor.Ftd.Fields.FtdcSpecificInstrumentField field = new FtdcSpecificInstrumentField();
+            FtdcSpecificInstrumentField field = new FtdcSpecificInstrumentField();
             field.InstrumentID = instrumentArray[i];
 
             byte[] datacontent = new byte[field.CalculateSize()];
@@ -555,10 +555,10 @@ namespace MarketLite.Network
         contentHead.version = 1;
         contentHead.chain = eFtdcHeadChain.Last;
         contentHead.sequenceSeries = 0;
-        contentHead.transactionId = (short)FieldIDs.SubscribeMarketData;
+        contentHead.transactionId = (int)FieldIDs.SubscribeMarketData;
         contentHead.sequenceNumber = 0;
         contentHead.fieldCount = (short)content.fields.Length;
-        contentHead.FTDCContentLength = (short)CalculteFTDCContentLength(content.fields);
+        contentHead.FTDCContentLength = (short)CalculateFTDCContentLength(content.fields);
         contentHead.requestId = nRequestID;
 
         FtdContentMessage ftdContentMessage = new FtdContentMessage();
@@ -588,7 +588,7 @@ namespace MarketLite.Network
         FtdContent content = new FtdContent(instrumentArray.Count());
         for (int i = 0; i < instrumentArray.Count(); ++i)
         {
-            Com.Syvilor.Ftd.Fields.FtdcSpecificInstrumentField field = new FtdcSpecificInstrumentField();
+            FtdcSpecificInstrumentField field = new FtdcSpecificInstrumentField();
             field.InstrumentID = instrumentArray[i];
 
             byte[] datacontent = new byte[field.CalculateSize()];
@@ -609,10 +609,10 @@ namespace MarketLite.Network
         contentHead.version = 1;
         contentHead.chain = eFtdcHeadChain.Last;
         contentHead.sequenceSeries = 0;
-        contentHead.transactionId = (short)FieldIDs.UnSubscribeMarketData;
+        contentHead.transactionId = (int)FieldIDs.UnSubscribeMarketData;
         contentHead.sequenceNumber = 0;
         contentHead.fieldCount = (short)content.fields.Length;
-        contentHead.FTDCContentLength = (short)CalculteFTDCContentLength(content.fields);
+        contentHead.FTDCContentLength = (short)CalculateFTDCContentLength(content.fields);
         contentHead.requestId = nRequestID;
 
         FtdContentMessage ftdContentMessage = new FtdContentMessage();
