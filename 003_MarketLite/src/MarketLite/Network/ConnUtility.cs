@@ -30,7 +30,7 @@ namespace MarketLite.Network
         private HashSet<string> m_subSet = new HashSet<string>();
         bool bParseSuc = true;
 
-        FtdHeader ftdHeader = new FtdHeader(0);
+        FtdHeader ftdHeader = new FtdHeader(eFTDType.None);
         public ConnUtility()
         {
             m_id = ++m_GID;
