@@ -35,17 +35,15 @@ namespace CombCondApp
             {
                 case SMMessageCodeType.STK_COMB_COND:
                     {
-                        var _tmpMsg = e.message as CombCondMessage;
                         Console.WriteLine("监控到消息推送");
-                        monitor.UpdateStkCombCond(_tmpMsg);
+                        monitor.UpdateStkCombCond(e.message as CombCondMessage);
                         break;
                     }
                     
                 case SMMessageCodeType.CRT_COMB_COND:
                     {
-                        var _tmpMsg = e.message as CombCondMessage;
                         Console.WriteLine("监控到消息推送");
-                        monitor.UpdateCrtCombCond(_tmpMsg);
+                        monitor.UpdateCrtCombCond(e.message as CombCondMessage);
                         break;
                     }
             }

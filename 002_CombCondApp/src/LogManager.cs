@@ -112,7 +112,6 @@ namespace CombCondApp
 
             }
             messages.Clear();
-            messages = null;
         }
     }
 }

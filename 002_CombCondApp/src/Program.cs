@@ -16,7 +16,7 @@ namespace CombCondApp
             AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
             // Console.ReadKey keeps the process alive while the manager runs; a key press ends
             // the whole process once the log is flushed.
-            CombCondManager combCondMng = new CombCondManager();
+            new CombCondManager();
             Console.ReadKey();
             LogManager.AbortLog();
             Environment.Exit(0);
