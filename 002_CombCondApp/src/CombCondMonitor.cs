@@ -89,14 +89,14 @@ namespace CombCondApp
             {
                 // ToArray snapshots the item list so that changes to the list do not disturb the
                 // parallel loop; the items themselves are still shared.
-                var _t = Parallel.ForEach(message.CombCondDatas.ToArray(), (item) => {
+                var loopResult = Parallel.ForEach(message.CombCondDatas.ToArray(), (item) => {
                     processCombCondItem(message, item);
                     
                 });
                 
                 // Trigger state is read only after every item has been evaluated, so one pass
                 // produces one consistent result.
-                if (_t.IsCompleted)
+                if (loopResult.IsCompleted)
                 {
                     
                    // Memory is updated and a log line written only when at least one condition
@@ -127,9 +127,9 @@ namespace CombCondApp
         {
             if (!item.IsRunning)
                 return;
-            item.Conds.ForEach(x =>
+            item.Conds.ForEach(cond =>
             {
-                switch (x.CondType)
+                switch (cond.CondType)
                 {
                     //最新价 
                     case '0':
@@ -137,10 +137,10 @@ namespace CombCondApp
                             var _market = marketManager.GetRtMarket(item.SysCode);
                             if (_market != null)
                             {
-                                x.CondValue = _market.LastPrice.ToString();
+                                cond.CondValue = _market.LastPrice.ToString();
                                 double _range;
-                                double.TryParse(x.RealTimeCondParam, out _range);
-                                x.IsTrigger = x.RealTimeCond == '0' ? _market.LastPrice > _range : _market.LastPrice < _range;
+                                double.TryParse(cond.RealTimeCondParam, out _range);
+                                cond.IsTrigger = cond.RealTimeCond == '0' ? _market.LastPrice > _range : _market.LastPrice < _range;
                             }
                             break;
                         }
@@ -148,7 +148,7 @@ namespace CombCondApp
                     case '1':
                         {
 
-                            if (x.RealTimeCondPeriod == '0')
+                            if (cond.RealTimeCondPeriod == '0')
                             {
                                 var _market = marketManager.GetRtMarket(item.SysCode);
                                 if (_market != null)
@@ -161,16 +161,16 @@ namespace CombCondApp
                                     // Example: last 10.5 against previous close 10.0 gives
                                     // (0.5*100/10.0) = 5.00 (percent).
                                     var _upndownper = Math.Round((_market.LastPrice - _market.PreClosePrice) * 100 / _market.PreClosePrice, 2);
-                                    x.CondValue = _upndownper.ToString();
+                                    cond.CondValue = _upndownper.ToString();
                                     double _range;
-                                    double.TryParse(x.RealTimeCondParam, out _range);
-                                    x.IsTrigger = x.RealTimeCond == '0' ? _upndownper > _range : _upndownper < _range;
+                                    double.TryParse(cond.RealTimeCondParam, out _range);
+                                    cond.IsTrigger = cond.RealTimeCond == '0' ? _upndownper > _range : _upndownper < _range;
                                 }
                             }
                             else
                             {
                                 var _ekdataType = eKDataType.KDATA_COMBSIXTYMINUTE;
-                                switch (x.RealTimeCondPeriod)
+                                switch (cond.RealTimeCondPeriod)
                                 {
                                     case '1':
                                         _ekdataType = eKDataType.KDATA_COMBSIXTYMINUTE;
@@ -191,15 +191,15 @@ namespace CombCondApp
                                     default:
                                         return;
                                 }
-                                var _upndownper = marketManager.CalcUpdownper(item.SysCode, _ekdataType, x.RealTimeCondPeriod);
+                                var _upndownper = marketManager.CalcUpdownper(item.SysCode, _ekdataType, cond.RealTimeCondPeriod);
                                 // double.MinValue is the sentinel meaning no value could be
                                 // calculated.
                                 if (_upndownper > double.MinValue)
                                 {
-                                    x.CondValue = _upndownper.ToString();
+                                    cond.CondValue = _upndownper.ToString();
                                     double _range;
-                                    double.TryParse(x.RealTimeCondParam, out _range);
-                                    x.IsTrigger = x.RealTimeCond == '0' ? _upndownper > _range : _upndownper < _range;
+                                    double.TryParse(cond.RealTimeCondParam, out _range);
+                                    cond.IsTrigger = cond.RealTimeCond == '0' ? _upndownper > _range : _upndownper < _range;
                                 }
                             }
                             break;
@@ -213,10 +213,10 @@ namespace CombCondApp
                                 // Volume is compared in lots rather than raw units, so the
                                 // parameter must be given in lots.
                                 var _hand = ConvertVolumeToHand(item.ProductId,_market.Volume);
-                                x.CondValue = _hand.ToString();
+                                cond.CondValue = _hand.ToString();
                                 int _range;
-                                int.TryParse(x.RealTimeCondParam, out _range);
-                                x.IsTrigger = x.RealTimeCond == '0' ? _hand > _range : _hand < _range;
+                                int.TryParse(cond.RealTimeCondParam, out _range);
+                                cond.IsTrigger = cond.RealTimeCond == '0' ? _hand > _range : _hand < _range;
                             }
                             break;
                         }
@@ -229,10 +229,10 @@ namespace CombCondApp
                                 // Turnover is scaled down by 10000 before comparing; for example
                                 // 1234567 becomes 123.46.
                                 var _money = Math.Round(_market.Turnover / 10000, 2);
-                                x.CondValue = _money.ToString();
+                                cond.CondValue = _money.ToString();
                                 double _range;
-                                double.TryParse(x.RealTimeCondParam, out _range);
-                                x.IsTrigger = x.RealTimeCond == '0' ? _money > _range : _money < _range;
+                                double.TryParse(cond.RealTimeCondParam, out _range);
+                                cond.IsTrigger = cond.RealTimeCond == '0' ? _money > _range : _money < _range;
                             }
                             break;
                         }
@@ -254,10 +254,10 @@ namespace CombCondApp
                                 // zero. Example: volume 5000 against float 1000000 gives 0.5.
                                 if (floata != 0)
                                     _rate = Math.Round(1.0 * _market.Volume * 100 / floata, 2);
-                                x.CondValue = _rate.ToString();
+                                cond.CondValue = _rate.ToString();
                                 double _range;
-                                double.TryParse(x.RealTimeCondParam, out _range);
-                                x.IsTrigger = x.RealTimeCond == '0' ? _rate > _range : _rate < _range;
+                                double.TryParse(cond.RealTimeCondParam, out _range);
+                                cond.IsTrigger = cond.RealTimeCond == '0' ? _rate > _range : _rate < _range;
                             }
                             break;
                         }
@@ -272,10 +272,10 @@ namespace CombCondApp
                                 // This uses the same previous-close fallback as the change branch.
                                 // Example: high 11, low 10, previous close 10 gives 10.00.
                                 var _amplitude = Math.Round((_market.HighestPrice - _market.LowestPrice) * 100 / _market.PreClosePrice, 2);
-                                x.CondValue = _amplitude.ToString();
+                                cond.CondValue = _amplitude.ToString();
                                 double _range;
-                                double.TryParse(x.RealTimeCondParam, out _range);
-                                x.IsTrigger = x.RealTimeCond == '0' ? _amplitude > _range : _amplitude < _range;
+                                double.TryParse(cond.RealTimeCondParam, out _range);
+                                cond.IsTrigger = cond.RealTimeCond == '0' ? _amplitude > _range : _amplitude < _range;
                             }
                             break;
                         }
@@ -304,10 +304,10 @@ namespace CombCondApp
                                         // small out), divided by 10000. Example:
                                         // 30000+10000-20000-5000 gives 1.5.
                                         var _in_flow = Math.Round((_in_big + _in_little - _out_big - _out_little) / 10000, 2);
-                                        x.CondValue = _in_flow.ToString();
+                                        cond.CondValue = _in_flow.ToString();
                                         double _range;
-                                        double.TryParse(x.RealTimeCondParam, out _range);
-                                        x.IsTrigger = x.RealTimeCond == '0' ? _in_flow > _range : _in_flow < _range;
+                                        double.TryParse(cond.RealTimeCondParam, out _range);
+                                        cond.IsTrigger = cond.RealTimeCond == '0' ? _in_flow > _range : _in_flow < _range;
                                     }
 
                                 }
@@ -325,80 +325,80 @@ namespace CombCondApp
                         {
                             // Unknown IndexLevel or MALevel values keep their defaults, which are
                             // day bars and a period of 5.
-                            var _ma_p = 5;
-                            var _ma_c = eKDataType.KDATA_COMBDAY;
+                            var _maPeriod = 5;
+                            var _kType = eKDataType.KDATA_COMBDAY;
 
-                            switch (x.IndexLevel)
+                            switch (cond.IndexLevel)
                             {
                                 case '0':
-                                    _ma_c = eKDataType.KDATA_COMBSIXTYMINUTE;
+                                    _kType = eKDataType.KDATA_COMBSIXTYMINUTE;
                                     break;
                                 case '1':
                                 case '6':
                                 case '7':
-                                    _ma_c = eKDataType.KDATA_COMBMINUTE;
+                                    _kType = eKDataType.KDATA_COMBMINUTE;
                                     break;
                                 case '2':
-                                    _ma_c = eKDataType.KDATA_COMBFIVEMINUTE;
+                                    _kType = eKDataType.KDATA_COMBFIVEMINUTE;
                                     break;
                                 case '3':
-                                    _ma_c = eKDataType.KDATA_COMBDAY;
+                                    _kType = eKDataType.KDATA_COMBDAY;
                                     break;
                                 case '4':
-                                    _ma_c = eKDataType.KDATA_COMBWEEK;
+                                    _kType = eKDataType.KDATA_COMBWEEK;
                                     break;
                                 case '5':
-                                    _ma_c = eKDataType.KDATA_COMBMONTH;
+                                    _kType = eKDataType.KDATA_COMBMONTH;
                                     break;
                             }
-                            switch (x.MALevel)
+                            switch (cond.MALevel)
                             {
                                 case '0':
-                                    _ma_p = 5;
+                                    _maPeriod = 5;
                                     break;
                                 case '1':
-                                    _ma_p = 10;
+                                    _maPeriod = 10;
                                     break;
                                 case '2':
-                                    _ma_p = 20;
+                                    _maPeriod = 20;
                                     break;
                                 case '3':
-                                    _ma_p = 30;
+                                    _maPeriod = 30;
                                     break;
                                 case '4':
-                                    _ma_p = 180;
+                                    _maPeriod = 180;
                                     break;
                             }
                             // _MA[0] holds the current average and _MA[1] the previous one. _MA[2]
                             // supplies the previous price for every bar type except day bars,
                             // which use the previous close.
-                            var _MA = marketManager.CalcMA(item.SysCode, _ma_c, x.IndexLevel, _ma_p,item.PriceTickNum);
+                            var _MA = marketManager.CalcMA(item.SysCode, _kType, cond.IndexLevel, _maPeriod,item.PriceTickNum);
                             var _market = marketManager.GetRtMarket(item.SysCode);
                             if (_market != null && _MA[0] > double.MinValue)
                             {
-                                x.CondValue = _MA[0].ToString();
+                                cond.CondValue = _MA[0].ToString();
                                 double _param;
-                                double.TryParse(x.MAParam, out _param);
-                                var _prec = _ma_c == eKDataType.KDATA_COMBDAY ? _market.PreClosePrice : _MA[2];
-                                var _nprice = _market.LastPrice;
-                                var _nma = _MA[0];
-                                var _pma = _MA[1];
+                                double.TryParse(cond.MAParam, out _param);
+                                var _prevClose = _kType == eKDataType.KDATA_COMBDAY ? _market.PreClosePrice : _MA[2];
+                                var _lastPrice = _market.LastPrice;
+                                var _curMa = _MA[0];
+                                var _prevMa = _MA[1];
                                 var ismacond = false;
-                                switch (x.MACond)
+                                switch (cond.MACond)
                                 {
 
                                     case '0'://下穿
-                                        ismacond = _prec >= _pma && _nma > _nprice;
+                                        ismacond = _prevClose >= _prevMa && _curMa > _lastPrice;
                                         break;
                                     case '1'://上穿
-                                        ismacond = _prec <= _pma && _nma < _nprice;
+                                        ismacond = _prevClose <= _prevMa && _curMa < _lastPrice;
                                         break;
 
                                 }
                                 // A cross counts only if price is also more than MAParam percent
                                 // away from the average. Example: with param 2, price 10.3 against
                                 // an average of 10 is 3% and fires.
-                                x.IsTrigger = ismacond && Math.Abs(_nprice - _nma) / _nma > _param / 100;
+                                cond.IsTrigger = ismacond && Math.Abs(_lastPrice - _curMa) / _curMa > _param / 100;
                             }
 
 
@@ -407,50 +407,48 @@ namespace CombCondApp
                     //CALC MACD
                     case '7':
                         {
-                            var _ma_c = eKDataType.KDATA_COMBDAY;
+                            var _kType = eKDataType.KDATA_COMBDAY;
 
-                            switch (x.IndexLevel)
+                            switch (cond.IndexLevel)
                             {
                                 case '0':
-                                    _ma_c = eKDataType.KDATA_COMBSIXTYMINUTE;
+                                    _kType = eKDataType.KDATA_COMBSIXTYMINUTE;
                                     break;
                                 case '1':
                                 case '6':
                                 case '7':
-                                    _ma_c = eKDataType.KDATA_COMBMINUTE;
+                                    _kType = eKDataType.KDATA_COMBMINUTE;
                                     break;
                                 case '2':
-                                    _ma_c = eKDataType.KDATA_COMBFIVEMINUTE;
+                                    _kType = eKDataType.KDATA_COMBFIVEMINUTE;
                                     break;
                                 case '3':
-                                    _ma_c = eKDataType.KDATA_COMBDAY;
+                                    _kType = eKDataType.KDATA_COMBDAY;
                                     break;
                                 case '4':
-                                    _ma_c = eKDataType.KDATA_COMBWEEK;
+                                    _kType = eKDataType.KDATA_COMBWEEK;
                                     break;
                                 case '5':
-                                    _ma_c = eKDataType.KDATA_COMBMONTH;
+                                    _kType = eKDataType.KDATA_COMBMONTH;
                                     break;
                             }
                             
-                            bool isc;
-                            var _MACD = marketManager.CalcMACD(item.SysCode, _ma_c,x.IndexLevel, item.MACDParam,out isc);
+                            bool isCross;
+                            var _MACD = marketManager.CalcMACD(item.SysCode, _kType,cond.IndexLevel, item.MACDParam,out isCross);
                             // _MACD[0] set to double.MinValue means no result, and the trigger is
-                            // then left unchanged. isc comes from CalcMACD and is combined with
+                            // then left unchanged. isCross comes from CalcMACD and is combined with
                             // the DIF/DEA ordering below.
                             if (_MACD[0] > double.MinValue)
                             {
                                 var _dif = _MACD[0];
                                 var _dea = _MACD[1];
                                 var _macd = _MACD[2];
-                                var _p_dif = _MACD[3];
-                                var _p_dea = _MACD[4];
-                                x.CondValue = string.Format("DIF:{0} DEA:{1} MACD:{2}",_dif,_dea,_macd);
-                                Console.WriteLine(item.SecurityID+"#"+x.CondValue);
+                                cond.CondValue = string.Format("DIF:{0} DEA:{1} MACD:{2}",_dif,_dea,_macd);
+                                Console.WriteLine(item.SecurityID+"#"+cond.CondValue);
                                 var indexlociscond = false;
                                 // IndexLocation '0' means no zero-line filter; any other unlisted
                                 // value never fires.
-                                switch(x.IndexLocation)
+                                switch(cond.IndexLocation)
                                 {
                                     //零上
                                     case '1':
@@ -469,22 +467,22 @@ namespace CombCondApp
                               if (indexlociscond)
                                 {
                                     var indexiscond = false;
-                                    switch (x.IndexCond)
+                                    switch (cond.IndexCond)
                                     {
                                         //死叉
                                         case '0':
-                                            indexiscond = isc && _dea > _dif;
+                                            indexiscond = isCross && _dea > _dif;
                                             break;
                                         //金叉
                                         case '1':
-                                            indexiscond = isc && _dea < _dif;
+                                            indexiscond = isCross && _dea < _dif;
                                             break;
 
                                     }
-                                    x.IsTrigger = indexiscond;
+                                    cond.IsTrigger = indexiscond;
                                 }
                                 else
-                                    x.IsTrigger = false;
+                                    cond.IsTrigger = false;
 
                             }
                             break;
@@ -492,59 +490,57 @@ namespace CombCondApp
                     //CALC KDJ
                     case '8':
                         {
-                            var _ma_c = eKDataType.KDATA_COMBDAY;
+                            var _kType = eKDataType.KDATA_COMBDAY;
 
-                            switch (x.IndexLevel)
+                            switch (cond.IndexLevel)
                             {
                                 case '0':
-                                    _ma_c = eKDataType.KDATA_COMBSIXTYMINUTE;
+                                    _kType = eKDataType.KDATA_COMBSIXTYMINUTE;
                                     break;
                                 case '1':
                                 case '6':
                                 case '7':
-                                    _ma_c = eKDataType.KDATA_COMBMINUTE;
+                                    _kType = eKDataType.KDATA_COMBMINUTE;
                                     break;
                                 case '2':
-                                    _ma_c = eKDataType.KDATA_COMBFIVEMINUTE;
+                                    _kType = eKDataType.KDATA_COMBFIVEMINUTE;
                                     break;
                                 case '3':
-                                    _ma_c = eKDataType.KDATA_COMBDAY;
+                                    _kType = eKDataType.KDATA_COMBDAY;
                                     break;
                                 case '4':
-                                    _ma_c = eKDataType.KDATA_COMBWEEK;
+                                    _kType = eKDataType.KDATA_COMBWEEK;
                                     break;
                                 case '5':
-                                    _ma_c = eKDataType.KDATA_COMBMONTH;
+                                    _kType = eKDataType.KDATA_COMBMONTH;
                                     break;
                             }
                            
-                            bool isc;
+                            bool isCross;
                             // Like MACD, but with no zero-line filter; the trigger keeps its old
                             // value when no result is available.
-                            var _KDJ = marketManager.CalcKDJ(item.SysCode, _ma_c, x.IndexLevel, item.KDJParam, out isc);
+                            var _KDJ = marketManager.CalcKDJ(item.SysCode, _kType, cond.IndexLevel, item.KDJParam, out isCross);
                             if (_KDJ[0] > double.MinValue)
                             {
                                 var _k = _KDJ[0];
                                 var _d = _KDJ[1];
                                 var _j = _KDJ[2];
-                                var _p_k = _KDJ[3];
-                                var _p_d = _KDJ[4];
-                                x.CondValue = string.Format("K:{0} D:{1} J:{2}",_k,_d,_j);
-                                Console.WriteLine(item.SecurityID + "#" + x.CondValue);
+                                cond.CondValue = string.Format("K:{0} D:{1} J:{2}",_k,_d,_j);
+                                Console.WriteLine(item.SecurityID + "#" + cond.CondValue);
                                 var indexiscond = false;
-                                switch (x.IndexCond)
+                                switch (cond.IndexCond)
                                 {
                                     //死叉
                                     case '0':
-                                        indexiscond = isc && _d > _k;
+                                        indexiscond = isCross && _d > _k;
                                         break;
                                     //金叉
                                     case '1':
-                                        indexiscond = isc && _d < _k;
+                                        indexiscond = isCross && _d < _k;
                                         break;
 
                                 }
-                                x.IsTrigger = indexiscond;
+                                cond.IsTrigger = indexiscond;
                             }
                             break;
                         }
