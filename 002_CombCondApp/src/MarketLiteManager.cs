@@ -367,13 +367,13 @@ namespace CombCondApp
                         break;
                     case eKDataType.KTYPE_TradeMinute1:
                         {
-                            int lastIndex = kval.Count;
+                            int count = kval.Count;
                             // kval holds at least one bar here; an empty series returned above.
-                            string lastTimeIndex = kval[lastIndex - 1].UpdateTime;
+                            string lastTime = kval[count - 1].UpdateTime;
 
                             // History minute bars store the time from position 0, so both stamps
                             // here are read as HH:mm from the start of the string.
-                            int pos1 = CheckTimes_M(times, lastTimeIndex.Substring(0, 5));
+                            int lastPos = CheckTimes_M(times, lastTime.Substring(0, 5));
 
                             int pos = CheckTimes_M(times, market.UpdateTime.Substring(0, 5));
                             double updown = market.LastPrice - market.PreClosePrice;
@@ -381,11 +381,11 @@ namespace CombCondApp
                             // When the tick falls in the same minute as the last bar, that bar is
                             // replaced with updated high, low and last price. Otherwise a new bar
                             // opens at the tick price.
-                            if (pos1 == pos)
+                            if (lastPos == pos)
                             {
-                                double open = kval[lastIndex - 1].OpenPrice;
-                                double high = kval[lastIndex - 1].HighestPrice > market.LastPrice ? kval[lastIndex - 1].HighestPrice : market.LastPrice;
-                                double low = kval[lastIndex - 1].LowestPrice < market.LastPrice ? kval[lastIndex - 1].LowestPrice : market.LastPrice;
+                                double open = kval[count - 1].OpenPrice;
+                                double high = kval[count - 1].HighestPrice > market.LastPrice ? kval[count - 1].HighestPrice : market.LastPrice;
+                                double low = kval[count - 1].LowestPrice < market.LastPrice ? kval[count - 1].LowestPrice : market.LastPrice;
 
                                 long volume;
                                 if (pos == 0)
@@ -399,7 +399,7 @@ namespace CombCondApp
                                     // one. For example, a cumulative 1200 with earlier bars of 600
                                     // and 400 gives 200. On the first grid minute the cumulative
                                     // value is used as is.
-                                    volume = market.Volume - kval.Take(lastIndex - 1).Where(x => x.TradingDay == market.TradingDay).Sum(x => x.Volume);
+                                    volume = market.Volume - kval.Take(count - 1).Where(x => x.TradingDay == market.TradingDay).Sum(x => x.Volume);
                                 }
 
                                 FtdcKDataField newKData = new FtdcKDataField()
@@ -415,13 +415,10 @@ namespace CombCondApp
                                     Updown = updown,
                                     Updownper = updownper,
                                 };
-                                kval[lastIndex - 1] = newKData;
+                                kval[count - 1] = newKData;
                             }
                             else
                             {
-                                double open =  market.LastPrice;
-                                double high =  market.LastPrice;
-                                double low  =  market.LastPrice;
                                 long volume;
                                 if (pos == 0)
                                 {
@@ -437,10 +434,10 @@ namespace CombCondApp
                                     ActionDay = market.ActionDay,
                                     TradingDay = market.TradingDay,
                                     UpdateTime = market.UpdateTime,
-                                    OpenPrice = open,
+                                    OpenPrice = market.LastPrice,
                                     LastPrice = market.LastPrice,
-                                    HighestPrice = high,
-                                    LowestPrice = low,
+                                    HighestPrice = market.LastPrice,
+                                    LowestPrice = market.LastPrice,
                                     Volume = volume,
                                     Updown = updown,
                                     Updownper = updownper,
@@ -452,24 +449,24 @@ namespace CombCondApp
                         }
                     case eKDataType.KTYPE_TradeMinute:
                         {
-                            int lastIndex = kval.Count;
-                            string lastTimeIndex = kval[lastIndex - 1].UpdateTime;
+                            int count = kval.Count;
+                            string lastTime = kval[count - 1].UpdateTime;
 
                             // Stored TradeMinute bars carry "date<NBSP>HH:mm:ss" in UpdateTime, so
                             // characters 9..13 are the HH:mm part. The live tick's UpdateTime has
                             // no date, so it is read from position 0. This assumes an 8-character
                             // ActionDay.
-                            int pos1 = CheckTimes_Msplit2(times, lastTimeIndex.Substring(9, 5));
+                            int lastPos = CheckTimes_Msplit2(times, lastTime.Substring(9, 5));
 
                             int pos = CheckTimes_Msplit2(times, market.UpdateTime.Substring(0, 5));
 
                             double updown = market.LastPrice - market.PreClosePrice;
                             double updownper = updown / market.PreClosePrice * 100;
-                            if (pos1 == pos)
+                            if (lastPos == pos)
                             {
-                                double open = kval[lastIndex - 1].OpenPrice;
-                                double high = kval[lastIndex - 1].HighestPrice > market.LastPrice ? kval[lastIndex - 1].HighestPrice : market.LastPrice;
-                                double low = kval[lastIndex - 1].LowestPrice < market.LastPrice ? kval[lastIndex - 1].LowestPrice : market.LastPrice;
+                                double open = kval[count - 1].OpenPrice;
+                                double high = kval[count - 1].HighestPrice > market.LastPrice ? kval[count - 1].HighestPrice : market.LastPrice;
+                                double low = kval[count - 1].LowestPrice < market.LastPrice ? kval[count - 1].LowestPrice : market.LastPrice;
 
                                 long volume;
                                 // Bucket 1 is the session's first 5-minute span, so the cumulative
@@ -480,13 +477,13 @@ namespace CombCondApp
                                 }
                                 else
                                 {
-                                    volume = market.Volume - kval.Take(lastIndex - 1).Where(x => x.TradingDay == market.TradingDay).Sum(x => x.Volume);
+                                    volume = market.Volume - kval.Take(count - 1).Where(x => x.TradingDay == market.TradingDay).Sum(x => x.Volume);
                                 }
                                 FtdcKDataField newKData = new FtdcKDataField()
                                 {
                                     ActionDay = market.ActionDay,
                                     TradingDay = market.TradingDay,
-                                    UpdateTime = kval[lastIndex - 1].UpdateTime,
+                                    UpdateTime = kval[count - 1].UpdateTime,
                                     OpenPrice = open,
                                     LastPrice = market.LastPrice,
                                     HighestPrice = high,
@@ -495,13 +492,10 @@ namespace CombCondApp
                                     Updown = updown,
                                     Updownper = updownper,
                                 };
-                                kval[lastIndex - 1] = newKData;
+                                kval[count - 1] = newKData;
                             }
                             else
                             {
-                                double open = market.LastPrice;
-                                double high = market.LastPrice;
-                                double low = market.LastPrice;
                                 long volume;
                                 if (pos == 1)
                                 {
@@ -517,10 +511,10 @@ namespace CombCondApp
                                     ActionDay = market.ActionDay,
                                     TradingDay = market.TradingDay,
                                     UpdateTime = market.ActionDay + "\u00A0" + market.UpdateTime,
-                                    OpenPrice = open,
+                                    OpenPrice = market.LastPrice,
                                     LastPrice = market.LastPrice,
-                                    HighestPrice = high,
-                                    LowestPrice = low,
+                                    HighestPrice = market.LastPrice,
+                                    LowestPrice = market.LastPrice,
                                     Volume = volume,
                                     Updown = updown,
                                     Updownper = updownper,
@@ -533,23 +527,23 @@ namespace CombCondApp
                         }
                     case eKDataType.KTYPE_TradeMinute60:
                         {
-                            int lastIndex = kval.Count;
+                            int count = kval.Count;
 
-                            string lastTimeIndex = kval[lastIndex - 1].UpdateTime;
+                            string lastTime = kval[count - 1].UpdateTime;
                             // Hourly bars are bucketed as 60-minute spans of the trading grid,
                             // counted from the session's first minute rather than from the clock
                             // hour.
-                            int pos1 = CheckTimes_Msplit(times, lastTimeIndex.Substring(9, 5), 60);
+                            int lastPos = CheckTimes_Msplit(times, lastTime.Substring(9, 5), 60);
 
                             int pos = CheckTimes_Msplit(times, market.UpdateTime.Substring(0, 5), 60);
 
                             double updown = market.LastPrice - market.PreClosePrice;
                             double updownper = updown / market.PreClosePrice * 100;
-                            if (pos1 == pos)
+                            if (lastPos == pos)
                             {
-                                double open = kval[lastIndex - 1].OpenPrice;
-                                double high = kval[lastIndex - 1].HighestPrice > market.LastPrice ? kval[lastIndex - 1].HighestPrice : market.LastPrice;
-                                double low = kval[lastIndex - 1].LowestPrice < market.LastPrice ? kval[lastIndex - 1].LowestPrice : market.LastPrice;
+                                double open = kval[count - 1].OpenPrice;
+                                double high = kval[count - 1].HighestPrice > market.LastPrice ? kval[count - 1].HighestPrice : market.LastPrice;
+                                double low = kval[count - 1].LowestPrice < market.LastPrice ? kval[count - 1].LowestPrice : market.LastPrice;
 
                                 long volume;
 
@@ -559,13 +553,13 @@ namespace CombCondApp
                                 }
                                 else
                                 {
-                                    volume = market.Volume - kval.Take(lastIndex - 1).Where(x => x.TradingDay == market.TradingDay).Sum(x => x.Volume);
+                                    volume = market.Volume - kval.Take(count - 1).Where(x => x.TradingDay == market.TradingDay).Sum(x => x.Volume);
                                 }
                                 FtdcKDataField newKData = new FtdcKDataField()
                                 {
                                     ActionDay = market.ActionDay,
                                     TradingDay = market.TradingDay,
-                                    UpdateTime = kval[lastIndex - 1].UpdateTime,
+                                    UpdateTime = kval[count - 1].UpdateTime,
                                     OpenPrice = open,
                                     LastPrice = market.LastPrice,
                                     HighestPrice = high,
@@ -574,13 +568,10 @@ namespace CombCondApp
                                     Updown = updown,
                                     Updownper = updownper,
                                 };
-                                kval[lastIndex - 1] = newKData;
+                                kval[count - 1] = newKData;
                             }
                             else
                             {
-                                double open = market.LastPrice;
-                                double high = market.LastPrice;
-                                double low = market.LastPrice;
                                 long volume;
                                 if (pos == 1)
                                 {
@@ -590,16 +581,15 @@ namespace CombCondApp
                                 {
                                     volume = market.Volume - kval.Where(x => x.TradingDay == market.TradingDay).Sum(x => x.Volume);
                                 }
-                                string market_time = market.ActionDay + "\u00A0" + market.UpdateTime;
                                 FtdcKDataField newKData = new FtdcKDataField()
                                 {
                                     ActionDay = market.ActionDay,
                                     TradingDay = market.TradingDay,
-                                    UpdateTime = market_time,
-                                    OpenPrice = open,
+                                    UpdateTime = market.ActionDay + "\u00A0" + market.UpdateTime,
+                                    OpenPrice = market.LastPrice,
                                     LastPrice = market.LastPrice,
-                                    HighestPrice = high,
-                                    LowestPrice = low,
+                                    HighestPrice = market.LastPrice,
+                                    LowestPrice = market.LastPrice,
                                     Volume = volume,
                                     Updown = updown,
                                     Updownper = updownper,
@@ -610,8 +600,8 @@ namespace CombCondApp
                         }
                     case eKDataType.KTYPE_TradeDaily:
                         {
-                            int lastIndex = kval.Count;
-                            string lastActionDay = kval[lastIndex - 1].ActionDay;
+                            int count = kval.Count;
+                            string lastActionDay = kval[count - 1].ActionDay;
                             double updown = market.LastPrice - market.PreClosePrice;
                             double updownper = updown / market.PreClosePrice * 100;
 
@@ -620,9 +610,9 @@ namespace CombCondApp
                             // total, not a difference.
                             if (lastActionDay == market.ActionDay)
                             {
-                                double open = kval[lastIndex - 1].OpenPrice;
-                                double high = kval[lastIndex - 1].HighestPrice > market.LastPrice ? kval[lastIndex - 1].HighestPrice : market.LastPrice;
-                                double low = kval[lastIndex - 1].LowestPrice < market.LastPrice ? kval[lastIndex - 1].LowestPrice : market.LastPrice;
+                                double open = kval[count - 1].OpenPrice;
+                                double high = kval[count - 1].HighestPrice > market.LastPrice ? kval[count - 1].HighestPrice : market.LastPrice;
+                                double low = kval[count - 1].LowestPrice < market.LastPrice ? kval[count - 1].LowestPrice : market.LastPrice;
 
                                 FtdcKDataField newKData = new FtdcKDataField()
                                 {
@@ -636,7 +626,7 @@ namespace CombCondApp
                                     Updown = updown,
                                     Updownper = updownper,
                                 };
-                                kval[lastIndex - 1] = newKData;
+                                kval[count - 1] = newKData;
                             }
                             else
                             {
@@ -659,22 +649,22 @@ namespace CombCondApp
                     case eKDataType.KTYPE_TradeWeekly:
                     case eKDataType.KTYPE_TradeMonthly:
                         {
-                            int lastIndex = kval.Count;
+                            int count = kval.Count;
                             double updown = market.LastPrice - market.PreClosePrice;
                             double updownper = updown / market.PreClosePrice * 100;
-                            double open = kval[lastIndex - 1].OpenPrice;
-                            double high = kval[lastIndex - 1].HighestPrice > market.LastPrice ? kval[lastIndex - 1].HighestPrice : market.LastPrice;
-                            double low = kval[lastIndex - 1].LowestPrice < market.LastPrice ? kval[lastIndex - 1].LowestPrice : market.LastPrice;
+                            double open = kval[count - 1].OpenPrice;
+                            double high = kval[count - 1].HighestPrice > market.LastPrice ? kval[count - 1].HighestPrice : market.LastPrice;
+                            double low = kval[count - 1].LowestPrice < market.LastPrice ? kval[count - 1].LowestPrice : market.LastPrice;
                             // Weekly and monthly bars are always updated in place and never
                             // appended. Volume is the bar's volume before the tick's trading day,
                             // kept from that day's first tick, plus the tick's cumulative day
                             // volume; a history bar of that same day already holds the day so far.
-                            long volume = this.volumeBeforeDay.GetOrAdd(ck + "_" + market.TradingDay, kval[lastIndex - 1].Volume
-                                - (kval[lastIndex - 1].TradingDay == market.TradingDay ? market.Volume : 0)) + market.Volume;
+                            long volume = this.volumeBeforeDay.GetOrAdd(ck + "_" + market.TradingDay, kval[count - 1].Volume
+                                - (kval[count - 1].TradingDay == market.TradingDay ? market.Volume : 0)) + market.Volume;
                             FtdcKDataField newKData = new FtdcKDataField()
                             {
                                 ActionDay = market.ActionDay,
-                                UpdateTime = kval[lastIndex - 1].UpdateTime,
+                                UpdateTime = kval[count - 1].UpdateTime,
                                 OpenPrice = open,
                                 LastPrice = market.LastPrice,
                                 HighestPrice = high,
@@ -683,7 +673,7 @@ namespace CombCondApp
                                 Updown = updown,
                                 Updownper = updownper,
                             };
-                            kval[lastIndex - 1] = newKData;
+                            kval[count - 1] = newKData;
                             break;
                         }
                     default: break;
