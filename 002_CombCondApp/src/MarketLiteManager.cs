@@ -835,9 +835,9 @@ namespace CombCondApp
                 // Buckets both the newest 5-minute bar and the last derived bar by 15-minute index
                 // on the trading grid. If last is null, -2 is used, which never equals a real
                 // bucket or -1, so the first bar is always appended.
-                int pos1 = this.CheckTimes_Msplit(times, kdata.UpdateTime.Substring(9, 5), 15);
-                int pos2 = last == null ? -2 : this.CheckTimes_Msplit(times, last.UpdateTime.Substring(9, 5), 15);
-                if (pos1 == pos2)
+                int pos = this.CheckTimes_Msplit(times, kdata.UpdateTime.Substring(9, 5), 15);
+                int lastPos = last == null ? -2 : this.CheckTimes_Msplit(times, last.UpdateTime.Substring(9, 5), 15);
+                if (pos == lastPos)
                 {
                     List<FtdcKDataField> candle = new List<FtdcKDataField>();
                     // Walks back at most three 5-minute bars, stopping at the one that opens the
@@ -845,10 +845,10 @@ namespace CombCondApp
                     // last is left unchanged.
                     for (int i = kval.Count - 1; i >= Math.Max(kval.Count - 3, 0); i--)
                     {
-                        int res2 = 0;
-                        int.TryParse(kval[i].UpdateTime.Substring(12, 2), out res2);
+                        int minute;
+                        int.TryParse(kval[i].UpdateTime.Substring(12, 2), out minute);
                         candle.Add(kval[i]);
-                        if (res2 % 15 == 0)
+                        if (minute % 15 == 0)
                         {
                             break;
                         }
@@ -886,20 +886,20 @@ namespace CombCondApp
             {
                 FtdcKDataField kdata = kval.Last();
                 FtdcKDataField last = m30List.LastOrDefault();
-                int pos1 = this.CheckTimes_Msplit(times, kdata.UpdateTime.Substring(9, 5), 30);
-                int pos2 = last == null ? -2 : this.CheckTimes_Msplit(times, last.UpdateTime.Substring(9, 5), 30);
+                int pos = this.CheckTimes_Msplit(times, kdata.UpdateTime.Substring(9, 5), 30);
+                int lastPos = last == null ? -2 : this.CheckTimes_Msplit(times, last.UpdateTime.Substring(9, 5), 30);
 
-                if (pos1 == pos2)
+                if (pos == lastPos)
                 {
                     List<FtdcKDataField> candle = new List<FtdcKDataField>();
                     // Walks back at most six 5-minute bars, stopping at the one whose minute is a
                     // multiple of 30.
                     for (int i = kval.Count - 1; i >= Math.Max(kval.Count - 6, 0); i--)
                     {
-                        int res2 = 0;
-                        int.TryParse(kval[i].UpdateTime.Substring(12, 2), out res2);
+                        int minute;
+                        int.TryParse(kval[i].UpdateTime.Substring(12, 2), out minute);
                         candle.Add(kval[i]);
-                        if (res2 % 30 == 0)
+                        if (minute % 30 == 0)
                         {
                             break;
                         }
