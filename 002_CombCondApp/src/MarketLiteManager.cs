@@ -1344,7 +1344,7 @@ namespace CombCondApp
             // The key format "instrument_type" must match CandleKey.ToString and the lookups in
             // the calc methods.
             this.candleMarket[key.ToString()] = instAr;
-            if (kdata.KType == (byte)eKDataType.KTYPE_TradeMinute)
+            if (key.dataType == eKDataType.KTYPE_TradeMinute)
             {
                 lock (this.candleMarket)
                 {
@@ -1736,8 +1736,7 @@ namespace CombCondApp
             {
                 var arr = candleKey.Split('_');
                 instrument = arr[0];
-                var kType = int.Parse(arr[1]);
-                dataType = (eKDataType)kType;
+                dataType = (eKDataType)int.Parse(arr[1]);
             }
 
             public override string ToString()
