@@ -1458,7 +1458,7 @@ namespace CombCondApp
             double[] ema_long_avg = calcEMA(kval.ToArray(), long_avg_count, lastPrice);
             var macd_diff = new double[kval.Count];
             var macd_dea = new double[kval.Count];
-            var macd_fhz = new double[kval.Count];
+            var macd_hist = new double[kval.Count];
             for (int i = 0; i < kval.Count; i++) //dif
             {
                 macd_diff[i] = ema_short_avg[i] - ema_long_avg[i];//dif=12EMA-26EMA；
@@ -1479,7 +1479,7 @@ namespace CombCondApp
             }
             for (int i = 0; i < kval.Count; i++)
             {
-                macd_fhz[i] = (macd_diff[i] - macd_dea[i]) * 2;//MACD：(DIF-DEA）*2，称为MACD柱状图
+                macd_hist[i] = (macd_diff[i] - macd_dea[i]) * 2;//MACD：(DIF-DEA）*2，称为MACD柱状图
             }
 
             // isCross is true if the sign of DIF minus DEA changes anywhere in the series, not
@@ -1497,7 +1497,7 @@ namespace CombCondApp
             // the bar before it, all rounded to 3 places.
             result[0] = Math.Round(macd_diff[kval.Count - 1], 3);
             result[1] = Math.Round(macd_dea[kval.Count - 1], 3);
-            result[2] = Math.Round(macd_fhz[kval.Count - 1], 3);
+            result[2] = Math.Round(macd_hist[kval.Count - 1], 3);
 
             result[3] = Math.Round(macd_diff[kval.Count - 2], 3);
             result[4] = Math.Round(macd_dea[kval.Count - 2], 3);
