@@ -502,10 +502,10 @@ namespace MarketDll.Network
             // message.
             switch(ftdcHead.chain)
             {
-                case 83:    //{ 0x53, 0x00, 0x53, 0x53, 0x43, 0x00, 0x00, 0x00 }
-                case 70:    //{ 0x46, 0x00, 0x46, 0x46, 0x43, 0x00, 0x00, 0x00 }
-                case 67:    //{ 0x43, 0x00, 0x43, 0x43, 0x43, 0x00, 0x00, 0x00 }
-                case 76:    //{ 0x4c, 0x00, 0x4c, 0x4c, 0x43, 0x00, 0x00, 0x00 }
+                case eFtdcHeadChain.Single:    //{ 0x53, 0x00, 0x53, 0x53, 0x43, 0x00, 0x00, 0x00 }
+                case eFtdcHeadChain.First:    //{ 0x46, 0x00, 0x46, 0x46, 0x43, 0x00, 0x00, 0x00 }
+                case eFtdcHeadChain.Middle:    //{ 0x43, 0x00, 0x43, 0x43, 0x43, 0x00, 0x00, 0x00 }
+                case eFtdcHeadChain.Last:    //{ 0x4c, 0x00, 0x4c, 0x4c, 0x43, 0x00, 0x00, 0x00 }
                     break;
                 default:
                     return false;
@@ -739,7 +739,7 @@ namespace MarketDll.Network
 
             FtdContentHeader header = new FtdContentHeader();
             header.version = 0x01;
-            header.chain = 0x4c; //L
+            header.chain = eFtdcHeadChain.Last; //L
             header.sequenceSeries = 0x00;
             header.transactionId = 0x3000;
             header.sequenceNumber = 0x00;
@@ -781,7 +781,7 @@ namespace MarketDll.Network
 
             FtdContentHeader header = new FtdContentHeader();
             header.version = 0x01;
-            header.chain = 0x4c; //L
+            header.chain = eFtdcHeadChain.Last; //L
             header.sequenceSeries = 0x00;
             header.transactionId = 0x5001;
             header.sequenceNumber = 0x00;
@@ -822,7 +822,7 @@ namespace MarketDll.Network
 
             FtdContentHeader header = new FtdContentHeader();
             header.version = 0x01;
-            header.chain = 0x4c; //L
+            header.chain = eFtdcHeadChain.Last; //L
             header.sequenceSeries = 0x00;
             header.transactionId = 0x5002;
             header.sequenceNumber = 0x00;
@@ -862,7 +862,7 @@ namespace MarketDll.Network
 
             FtdContentHeader header = new FtdContentHeader();
             header.version = 0x01;
-            header.chain = 0x4c; //L
+            header.chain = eFtdcHeadChain.Last; //L
             header.sequenceSeries = 0x00;
             header.transactionId = 0x5004;
             header.sequenceNumber = 0x00;
@@ -994,7 +994,7 @@ namespace MarketDll.Network
 
             FtdContentHeader header = new FtdContentHeader();
             header.version = 0x01;
-            header.chain = 0x4c; //L
+            header.chain = eFtdcHeadChain.Last; //L
             header.sequenceSeries = 0x00;
             header.transactionId = 0x4401;
             header.sequenceNumber = 0x00;
@@ -1047,7 +1047,7 @@ namespace MarketDll.Network
 
             FtdContentHeader header = new FtdContentHeader();
             header.version = 0x01;
-            header.chain = 0x4c; //L
+            header.chain = eFtdcHeadChain.Last; //L
             header.sequenceSeries = 0x00;
             header.transactionId = 0x4403;
             header.sequenceNumber = 0x00;
