@@ -516,7 +516,7 @@ namespace MarketDll.Network
 
             // The content length in the outer header counts the 22-byte content header plus the
             // field bytes, so a message is accepted only when both lengths agree exactly.
-            if ((ftdcHead.FTDCContentLength + 22) != ftdHeader.contentLength)
+            if ((ftdcHead.FTDCContentLength + ConstValue.FTDC_HEADER_LENGTH) != ftdHeader.contentLength)
             {                
                 return false;
             }
@@ -527,7 +527,7 @@ namespace MarketDll.Network
         {
             // Four bytes are needed: the type, the ex-header length and a two-byte content length
             // in network byte order.
-            if (buff.Count() < 4)
+            if (buff.Count() < ConstValue.FTD_HEADER_LENGTH)
             {
                 return false;
             }
@@ -541,7 +541,7 @@ namespace MarketDll.Network
         {
             // Both checks must pass before indexing: contentLength has to cover the fixed 22-byte
             // header, and the buffer has to hold the whole declared content.
-            if (ftdHeader.contentLength < 22 || (buff.Count() < ftdHeader.contentLength))
+            if (ftdHeader.contentLength < ConstValue.FTDC_HEADER_LENGTH || (buff.Count() < ftdHeader.contentLength))
                 return false;
 
             cHeader.version = buff[0];
@@ -566,7 +566,7 @@ namespace MarketDll.Network
         {
             for(int i = 0; i < cHeader.fieldCount; i++)
             {
-                if(buff.Count() < 4)
+                if(buff.Count() < ConstValue.FTDC_FIELDHEADER_LENGTH)
                 {
                     GCommon.LOG("ParseContentFields Error1:"+buff.Count().ToString());
                     break;
@@ -580,10 +580,10 @@ namespace MarketDll.Network
                 // The data is copied only when the buffer holds the 4-byte field header plus the
                 // full declared length. A negative length or a truncated field falls through to
                 // the error branch.
-                if (field.fieldLength > 0 && !(buff.Count() < 4 + field.fieldLength))   //非长度0的消息
+                if (field.fieldLength > 0 && !(buff.Count() < ConstValue.FTDC_FIELDHEADER_LENGTH + field.fieldLength))   //非长度0的消息
                 {
                     field.data = new byte[field.fieldLength];
-                    Array.Copy(buff.ToArray(), 4, field.data, 0, field.fieldLength);
+                    Array.Copy(buff.ToArray(), ConstValue.FTDC_FIELDHEADER_LENGTH, field.data, 0, field.fieldLength);
                 }
                 else if (field.fieldLength == 0)  //长度为0的消息
                 {
@@ -598,7 +598,7 @@ namespace MarketDll.Network
                 fields.Add(field);
                 // The field is removed from the buffer so that the next iteration reads its header
                 // from offset 0.
-                buff.RemoveRange(0, 4 + field.fieldLength);
+                buff.RemoveRange(0, ConstValue.FTDC_FIELDHEADER_LENGTH + field.fieldLength);
             }
 
 
@@ -616,7 +616,7 @@ namespace MarketDll.Network
                 int length = 0;
                 for(int i = 0;i< ftdExHeader.tags.Length;i++)
                 {
-                    length += 2 + ftdExHeader.tags[i].length;
+                    length += ConstValue.FTD_EXHEADER_LENGTH + ftdExHeader.tags[i].length;
                 }
                 // Only the low byte is kept because the wire header holds the ex-header length in
                 // a single byte. Tags adding up to more than 255 bytes would therefore fail the
@@ -632,13 +632,13 @@ namespace MarketDll.Network
                 // The 22 bytes are the fixed content header written below: four single bytes, one
                 // short, two ints, two shorts and one int. With one 12-byte field,
                 // FTDCContentLength is 16, so contentLength comes to 38.
-                head.contentLength += 22;
+                head.contentLength += ConstValue.FTDC_HEADER_LENGTH;
                 head.contentLength += ftdContentMessage.ftdContentHeader.FTDCContentLength;
             }
 
             // Example: a heartbeat with one ex-header tag whose length is 0 has exHeaderLength 2
             // and contentLength 0, which gives a full length of 6 bytes.
-            int fullLength = 4 + head.exHeaderLength + head.contentLength;
+            int fullLength = ConstValue.FTD_HEADER_LENGTH + head.exHeaderLength + head.contentLength;
             
 
             List<byte> data = new List<byte>(0);
@@ -658,7 +658,7 @@ namespace MarketDll.Network
             // This check catches a tag whose data length differs from its declared length before
             // any content is appended. The caller receives an empty array instead of a malformed
             // frame.
-            if (data.Count() != (4 + head.exHeaderLength))
+            if (data.Count() != (ConstValue.FTD_HEADER_LENGTH + head.exHeaderLength))
             {
                 GCommon.LOG("ConvertToBuff1 Error:" + data.Count() +";" + head.exHeaderLength);
                 return new byte[0];
@@ -705,7 +705,7 @@ namespace MarketDll.Network
             int length = 0;
             for (int i = 0; i < fields.Length; i++)
             {
-                length += 4 + fields[i].fieldLength;
+                length += ConstValue.FTDC_FIELDHEADER_LENGTH + fields[i].fieldLength;
             }
             return length;
         }        
