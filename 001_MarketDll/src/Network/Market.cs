@@ -606,7 +606,7 @@ namespace MarketDll.Network
         }
         static private byte[] ConvertToBuff(FtdHeader header, FtdExHeader ftdExHeader, FtdContentMessage ftdContentMessage)
         {
-            FtdHeader head = new FtdHeader(0);
+            FtdHeader head = new FtdHeader(eFTDType.None);
             if (header != null)
                 head = header;
             if (ftdExHeader == null)
@@ -712,8 +712,8 @@ namespace MarketDll.Network
 
         static public byte[] Build_HeartBeat()
         {
-            FtdHeader ftdHeader = new FtdHeader(0x00);
-            FtdExHeaderTag tag = new FtdExHeaderTag(0x04);
+            FtdHeader ftdHeader = new FtdHeader(eFTDType.None);
+            FtdExHeaderTag tag = new FtdExHeaderTag(eFTDTag.KeepAlive);
             FtdExHeader ftdExHeader = new FtdExHeader(0x01);
             ftdExHeader.tags[0] = tag;
             return ConvertToBuff(ftdHeader, ftdExHeader,null);
