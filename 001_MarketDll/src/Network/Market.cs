@@ -730,7 +730,7 @@ namespace MarketDll.Network
                 loginField.WriteTo(output);
             }
             FtdContentField field = new FtdContentField();
-            field.fieldId = 0x1002;
+            field.fieldId = (short)FieldIDs.ReqUserLogin;
             field.fieldLength = (short)body.Length;
             field.data = body;
 
@@ -772,7 +772,7 @@ namespace MarketDll.Network
                 Kdata.WriteTo(output);
             }
             FtdContentField field = new FtdContentField();
-            field.fieldId = 0x5001;                 //0x5001 -> 20481
+            field.fieldId = (short)FieldIDs.ReqQryKdata;                 //0x5001 -> 20481
             field.fieldLength = (short)body.Length;
             field.data = body;
 
@@ -783,7 +783,7 @@ namespace MarketDll.Network
             header.version = 0x01;
             header.chain = eFtdcHeadChain.Last; //L
             header.sequenceSeries = 0x00;
-            header.transactionId = 0x5001;
+            header.transactionId = (int)FieldIDs.ReqQryKdata;
             header.sequenceNumber = 0x00;
             header.fieldCount = (short)content.fields.Length;
             header.FTDCContentLength = (short)CalculteFTDCContentLength(content.fields);
@@ -813,7 +813,7 @@ namespace MarketDll.Network
                 Kdata.WriteTo(output);
             }
             FtdContentField field = new FtdContentField();
-            field.fieldId = 0x5002;                 //0x5002 -> 20482
+            field.fieldId = (short)FieldIDs.ReqQryKdataByCount;                 //0x5002 -> 20482
             field.fieldLength = (short)body.Length;
             field.data = body;
 
@@ -824,7 +824,7 @@ namespace MarketDll.Network
             header.version = 0x01;
             header.chain = eFtdcHeadChain.Last; //L
             header.sequenceSeries = 0x00;
-            header.transactionId = 0x5002;
+            header.transactionId = (int)FieldIDs.ReqQryKdataByCount;
             header.sequenceNumber = 0x00;
             header.fieldCount = (short)content.fields.Length;
             header.FTDCContentLength = (short)CalculteFTDCContentLength(content.fields);
@@ -853,7 +853,7 @@ namespace MarketDll.Network
                 timeline.WriteTo(output);
             }
             FtdContentField field = new FtdContentField();
-            field.fieldId = 0x5004;                 //0x5004 -> 20484
+            field.fieldId = (short)FieldIDs.ReqQryTimeline;                 //0x5004 -> 20484
             field.fieldLength = (short)body.Length;
             field.data = body;
 
@@ -864,7 +864,7 @@ namespace MarketDll.Network
             header.version = 0x01;
             header.chain = eFtdcHeadChain.Last; //L
             header.sequenceSeries = 0x00;
-            header.transactionId = 0x5004;
+            header.transactionId = (int)FieldIDs.ReqQryTimeline;
             header.sequenceNumber = 0x00;
             header.fieldCount = (short)content.fields.Length;
             header.FTDCContentLength = (short)CalculteFTDCContentLength(content.fields);
@@ -982,7 +982,7 @@ namespace MarketDll.Network
                     inst.WriteTo(output);
                 }
                 FtdContentField field = new FtdContentField();
-                field.fieldId = 0x2441; //0x2441 -> 9281 订阅合约消息
+                field.fieldId = (short)eFieldId.TRADE_FIELDID_SPECIFICINSTRUMENTFIELD; //0x2441 -> 9281 订阅合约消息
                 field.fieldLength = (short)body.Length;
                 field.data = body;
 
@@ -996,7 +996,7 @@ namespace MarketDll.Network
             header.version = 0x01;
             header.chain = eFtdcHeadChain.Last; //L
             header.sequenceSeries = 0x00;
-            header.transactionId = 0x4401;
+            header.transactionId = (int)FieldIDs.SubscribeMarketData;
             header.sequenceNumber = 0x00;
             header.fieldCount = (short)content.fields.Length;
             header.FTDCContentLength = (short)CalculteFTDCContentLength(content.fields);
@@ -1036,7 +1036,7 @@ namespace MarketDll.Network
                 FtdContentField field = new FtdContentField();
                 // Unsubscribe reuses the subscribe field id. Only the transaction id tells the two
                 // requests apart.
-                field.fieldId = 0x2441; //0x2441 -> 9281 订阅合约消息
+                field.fieldId = (short)eFieldId.TRADE_FIELDID_SPECIFICINSTRUMENTFIELD; //0x2441 -> 9281 订阅合约消息
                 field.fieldLength = (short)body.Length;
                 field.data = body;
 
@@ -1049,7 +1049,7 @@ namespace MarketDll.Network
             header.version = 0x01;
             header.chain = eFtdcHeadChain.Last; //L
             header.sequenceSeries = 0x00;
-            header.transactionId = 0x4403;
+            header.transactionId = (int)FieldIDs.UnSubscribeMarketData;
             header.sequenceNumber = 0x00;
             header.fieldCount = (short)content.fields.Length;
             header.FTDCContentLength = (short)CalculteFTDCContentLength(content.fields);
