@@ -164,7 +164,7 @@ namespace MarketDll.Network
             // 22 is the size of the content header that is removed below. Content of 22 bytes or
             // less carries no fields and is accepted as-is with a true result, which suits
             // heartbeat-only packets.
-            if (ftdHeader.contentLength > 22 && buff.Count() >= ftdHeader.contentLength)
+            if (ftdHeader.contentLength > ConstValue.FTDC_HEADER_LENGTH && buff.Count() >= ftdHeader.contentLength)
             {
                 FtdContentHeader pCHeader = new FtdContentHeader();
 
@@ -182,7 +182,7 @@ namespace MarketDll.Network
 
                 // The content header is dropped only after it has been parsed and validated, so
                 // ParseContentFields sees just the field area.
-                buff.RemoveRange(0, 22); //去除内容头部
+                buff.RemoveRange(0, ConstValue.FTDC_HEADER_LENGTH); //去除内容头部
 
                 // A valid content header with zero fields is accepted without dispatch.
                 if (pCHeader.fieldCount > 0)

@@ -246,16 +246,16 @@ namespace MarketDll.Network
             try
             {
                 m_LeftMsg.AddRange(msg);
-                while (m_LeftMsg.Count > 4)
+                while (m_LeftMsg.Count > ConstValue.FTD_HEADER_LENGTH)
                 {
                     if (!MsgFun.ParseHead(ref m_LeftMsg, ref ftdHeader))
                         break;
                     // A frame is the 4-byte header, the extension header and the content; an
                     // incomplete one waits for more bytes.
-                    int nAll = 4 + ftdHeader.exHeaderLength + ftdHeader.contentLength;
+                    int nAll = ConstValue.FTD_HEADER_LENGTH + ftdHeader.exHeaderLength + ftdHeader.contentLength;
                     if (m_LeftMsg.Count < nAll)
                         break;
-                    if (!m_json.DataMain(ref ftdHeader, m_LeftMsg.GetRange(4, nAll - 4)))
+                    if (!m_json.DataMain(ref ftdHeader, m_LeftMsg.GetRange(ConstValue.FTD_HEADER_LENGTH, nAll - ConstValue.FTD_HEADER_LENGTH)))
                     {
                         LOG("DataMain Error");
                         bParseSuc = false;
