@@ -156,9 +156,9 @@ namespace MarketDll.Network
             {
                 // The extension header is copied out but not read. Only its removal from the front
                 // of buff matters, so that buff then begins at the content header.
-                byte[] pExHeader = new byte[(int)ftdHeader.exHeaderLength];
-                Array.Copy(buff.ToArray(), pExHeader, (int)ftdHeader.exHeaderLength);
-                buff.RemoveRange(0, (int)(ftdHeader.exHeaderLength));
+                byte[] pExHeader = new byte[ftdHeader.exHeaderLength];
+                Array.Copy(buff.ToArray(), pExHeader, ftdHeader.exHeaderLength);
+                buff.RemoveRange(0, ftdHeader.exHeaderLength);
             }
 
             // 22 is the size of the content header that is removed below. Content of 22 bytes or
