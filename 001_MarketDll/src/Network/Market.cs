@@ -700,7 +700,7 @@ namespace MarketDll.Network
         /// Each field costs 4 bytes for its id and length plus its data. For example, fields of 10
         /// and 6 data bytes give 4+10 + 4+6 = 24.
         /// </summary>
-        static private int CalculteFTDCContentLength(FtdContentField[] fields)
+        static private int CalculateFTDCContentLength(FtdContentField[] fields)
         {
             int length = 0;
             for (int i = 0; i < fields.Length; i++)
@@ -744,7 +744,7 @@ namespace MarketDll.Network
             header.transactionId = 0x3000;
             header.sequenceNumber = 0x00;
             header.fieldCount = (short)content.fields.Length;
-            header.FTDCContentLength = (short)CalculteFTDCContentLength(content.fields);
+            header.FTDCContentLength = (short)CalculateFTDCContentLength(content.fields);
             header.requestId = nRequestID;
 
             FtdContentMessage message = new FtdContentMessage();
@@ -786,7 +786,7 @@ namespace MarketDll.Network
             header.transactionId = (int)FieldIDs.ReqQryKdata;
             header.sequenceNumber = 0x00;
             header.fieldCount = (short)content.fields.Length;
-            header.FTDCContentLength = (short)CalculteFTDCContentLength(content.fields);
+            header.FTDCContentLength = (short)CalculateFTDCContentLength(content.fields);
             header.requestId = nRequestID;
 
             FtdContentMessage message = new FtdContentMessage();
@@ -827,7 +827,7 @@ namespace MarketDll.Network
             header.transactionId = (int)FieldIDs.ReqQryKdataByCount;
             header.sequenceNumber = 0x00;
             header.fieldCount = (short)content.fields.Length;
-            header.FTDCContentLength = (short)CalculteFTDCContentLength(content.fields);
+            header.FTDCContentLength = (short)CalculateFTDCContentLength(content.fields);
             header.requestId = nRequestID;
 
             FtdContentMessage message = new FtdContentMessage();
@@ -867,7 +867,7 @@ namespace MarketDll.Network
             header.transactionId = (int)FieldIDs.ReqQryTimeline;
             header.sequenceNumber = 0x00;
             header.fieldCount = (short)content.fields.Length;
-            header.FTDCContentLength = (short)CalculteFTDCContentLength(content.fields);
+            header.FTDCContentLength = (short)CalculateFTDCContentLength(content.fields);
             header.requestId = nRequestID;
 
             FtdContentMessage message = new FtdContentMessage();
@@ -999,7 +999,7 @@ namespace MarketDll.Network
             header.transactionId = (int)FieldIDs.SubscribeMarketData;
             header.sequenceNumber = 0x00;
             header.fieldCount = (short)content.fields.Length;
-            header.FTDCContentLength = (short)CalculteFTDCContentLength(content.fields);
+            header.FTDCContentLength = (short)CalculateFTDCContentLength(content.fields);
             header.requestId = nRequestID;
 
             FtdContentMessage message = new FtdContentMessage();
@@ -1052,7 +1052,7 @@ namespace MarketDll.Network
             header.transactionId = (int)FieldIDs.UnSubscribeMarketData;
             header.sequenceNumber = 0x00;
             header.fieldCount = (short)content.fields.Length;
-            header.FTDCContentLength = (short)CalculteFTDCContentLength(content.fields);
+            header.FTDCContentLength = (short)CalculateFTDCContentLength(content.fields);
             header.requestId = nRequestID;
 
             FtdContentMessage message = new FtdContentMessage();
