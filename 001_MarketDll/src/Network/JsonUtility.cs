@@ -224,7 +224,7 @@ namespace MarketDll.Network
             int requestId = cHeader.requestId;
             switch (cHeader.transactionId)
             {
-                case (int)eTransactionId.TRADE_TRANSACTIONID_USERLOGODIN:
+                case (int)eTransactionId.TRADE_TRANSACTIONID_USERLOGIN:
                     {
                         FtdContentField t1 = new FtdContentField();
                         Com.Syvilor.Ftd.Fields.FtdcRspInfoField t2 = new Com.Syvilor.Ftd.Fields.FtdcRspInfoField();
@@ -242,7 +242,7 @@ namespace MarketDll.Network
                                         t2 = Com.Syvilor.Ftd.Fields.FtdcRspInfoField.Parser.ParseFrom(t1.data);
                                     }
                                     break;
-                                case (int)eFieldId.TRADE_FIELDID_RSPUSERLOGODINFIELD:
+                                case (int)eFieldId.TRADE_FIELDID_RSPUSERLOGINFIELD:
                                     {
                                         t3 = Com.Syvilor.Ftd.Fields.FtdcRspUserLoginField.Parser.ParseFrom(t1.data);
                                     }
@@ -267,7 +267,7 @@ namespace MarketDll.Network
                             tempfield = fields[i];
                             switch (tempfield.fieldId)
                             {
-                                case (int)eFieldId.MARKET_FIELDID_MARKOTDATAINFODATAITEM:
+                                case (int)eFieldId.MARKET_FIELDID_MARKETDATAINFODATAITEM:
                                     {
                                         Com.Syvilor.Ftd.Fields.FtdcDepthMarketDataField pMarketData =
                                             Com.Syvilor.Ftd.Fields.FtdcDepthMarketDataField.Parser.ParseFrom(tempfield.data);
@@ -488,7 +488,7 @@ namespace MarketDll.Network
                     break;
 
                 // A reply arrives in one or more packets. A packet counts as the final one only
-                // when its chain value is NEXTREQUEST or ASTREQUEST and the field in hand is the
+                // when its chain value is NEXTREQUEST or LASTREQUEST and the field in hand is the
                 // last in the packet.
                 case (int)eTransactionId.TRANSACTIONID_RSPQRYKDATA: //查询K线
                     {
@@ -508,7 +508,7 @@ namespace MarketDll.Network
                                 // there is no data to go with it. The callback is still made, with
                                 // null data, so that the collected result is sent.
                                 if (((int)t_QryDataSubType.MARKET_SUBTYPE_NEXTREQUEST == cHeader.chain ||
-                                    (int)t_QryDataSubType.MARKET_SUBTYPE_ASTREQUEST == cHeader.chain)
+                                    (int)t_QryDataSubType.MARKET_SUBTYPE_LASTREQUEST == cHeader.chain)
                                     && (i == fields.Count() - 1))
                                 {
                                     bQryLast = true;
@@ -541,7 +541,7 @@ namespace MarketDll.Network
 
                                 bool bQryLast = false;
                                 if (((int)t_QryDataSubType.MARKET_SUBTYPE_NEXTREQUEST == cHeader.chain ||
-                                    (int)t_QryDataSubType.MARKET_SUBTYPE_ASTREQUEST == cHeader.chain)
+                                    (int)t_QryDataSubType.MARKET_SUBTYPE_LASTREQUEST == cHeader.chain)
                                     && (i == fields.Count() - 1))
                                 {
                                     bQryLast = true;
@@ -567,7 +567,7 @@ namespace MarketDll.Network
                                 pRsp = Com.Syvilor.Ftd.Fields.FtdcRspInfoField.Parser.ParseFrom(tempfield.data);
                                 bool bLast = false;
                                 if (((int)t_QryDataSubType.MARKET_SUBTYPE_NEXTREQUEST == cHeader.chain ||
-                                    (int)t_QryDataSubType.MARKET_SUBTYPE_ASTREQUEST == cHeader.chain)
+                                    (int)t_QryDataSubType.MARKET_SUBTYPE_LASTREQUEST == cHeader.chain)
                                     && (i == fields.Count() - 1))
                                 {
                                     bLast = true;
@@ -595,7 +595,7 @@ namespace MarketDll.Network
 
                                 bool bLast = false;
                                 if (((int)t_QryDataSubType.MARKET_SUBTYPE_NEXTREQUEST == cHeader.chain ||
-                                    (int)t_QryDataSubType.MARKET_SUBTYPE_ASTREQUEST == cHeader.chain)
+                                    (int)t_QryDataSubType.MARKET_SUBTYPE_LASTREQUEST == cHeader.chain)
                                     && (i == fields.Count() - 1))
                                 {
                                     bLast = true;
