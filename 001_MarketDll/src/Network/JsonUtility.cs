@@ -226,34 +226,34 @@ namespace MarketDll.Network
             {
                 case (int)eTransactionId.TRADE_TRANSACTIONID_USERLOGIN:
                     {
-                        FtdContentField t1 = new FtdContentField();
-                        Com.Syvilor.Ftd.Fields.FtdcRspInfoField t2 = new Com.Syvilor.Ftd.Fields.FtdcRspInfoField();
-                        Com.Syvilor.Ftd.Fields.FtdcRspUserLoginField t3 = new Com.Syvilor.Ftd.Fields.FtdcRspUserLoginField();
+                        FtdContentField field = new FtdContentField();
+                        Com.Syvilor.Ftd.Fields.FtdcRspInfoField rsp = new Com.Syvilor.Ftd.Fields.FtdcRspInfoField();
+                        Com.Syvilor.Ftd.Fields.FtdcRspUserLoginField data = new Com.Syvilor.Ftd.Fields.FtdcRspUserLoginField();
 
                         // If a login reply lacks either field, the default-constructed object is
                         // passed on in its place. OnRspUserLogin therefore never receives null.
                         for (var i = 0; i < (fields.Count()); ++i)
                         {
-                            t1 = fields[i];
-                            switch (t1.fieldId)
+                            field = fields[i];
+                            switch (field.fieldId)
                             {
                                 case (int)eFieldId.TRADE_FIELDID_NULL:
                                     {
-                                        t2 = Com.Syvilor.Ftd.Fields.FtdcRspInfoField.Parser.ParseFrom(t1.data);
+                                        rsp = Com.Syvilor.Ftd.Fields.FtdcRspInfoField.Parser.ParseFrom(field.data);
                                     }
                                     break;
                                 case (int)eFieldId.TRADE_FIELDID_RSPUSERLOGINFIELD:
                                     {
-                                        t3 = Com.Syvilor.Ftd.Fields.FtdcRspUserLoginField.Parser.ParseFrom(t1.data);
+                                        data = Com.Syvilor.Ftd.Fields.FtdcRspUserLoginField.Parser.ParseFrom(field.data);
                                     }
                                     break;
                                 default:
-                                    LOG("Unknown fieldId:" + t1.fieldId.ToString() + ";" + cHeader.transactionId.ToString());
+                                    LOG("Unknown fieldId:" + field.fieldId.ToString() + ";" + cHeader.transactionId.ToString());
                                     break;
                             }
                         }
 
-                        OnRspUserLogin(t3, t2, requestId);
+                        OnRspUserLogin(data, rsp, requestId);
                     }
                     break;
 
@@ -426,64 +426,64 @@ namespace MarketDll.Network
 
                 case (int)eTransactionId.TRANSACTIONID_RSPSUBMARKETDATA:
                     {
-                        FtdContentField t1 = new FtdContentField();
-                        Com.Syvilor.Ftd.Fields.FtdcRspInfoField t2 = new Com.Syvilor.Ftd.Fields.FtdcRspInfoField();
-                        Com.Syvilor.Ftd.Fields.FtdcSpecificInstrumentField t3 = new Com.Syvilor.Ftd.Fields.FtdcSpecificInstrumentField();
+                        FtdContentField field = new FtdContentField();
+                        Com.Syvilor.Ftd.Fields.FtdcRspInfoField rsp = new Com.Syvilor.Ftd.Fields.FtdcRspInfoField();
+                        Com.Syvilor.Ftd.Fields.FtdcSpecificInstrumentField data = new Com.Syvilor.Ftd.Fields.FtdcSpecificInstrumentField();
 
                         for (var i = 0; i < (fields.Count()); ++i)
                         {
-                            t1 = fields[i];
-                            switch (t1.fieldId)
+                            field = fields[i];
+                            switch (field.fieldId)
                             {
                                 case (int)eFieldId.TRADE_FIELDID_NULL:
                                     {
-                                        t2 = Com.Syvilor.Ftd.Fields.FtdcRspInfoField.Parser.ParseFrom(t1.data);
+                                        rsp = Com.Syvilor.Ftd.Fields.FtdcRspInfoField.Parser.ParseFrom(field.data);
                                     }
                                     break;
                                 case (int)eFieldId.TRADE_FIELDID_SPECIFICINSTRUMENTFIELD:
                                     {
-                                        t3 = Com.Syvilor.Ftd.Fields.FtdcSpecificInstrumentField.Parser.ParseFrom(t1.data);
+                                        data = Com.Syvilor.Ftd.Fields.FtdcSpecificInstrumentField.Parser.ParseFrom(field.data);
                                     }
                                     break;
                                 default:
-                                    LOG("Unknown fieldId:" + t1.fieldId.ToString() + ";" + cHeader.transactionId.ToString());
+                                    LOG("Unknown fieldId:" + field.fieldId.ToString() + ";" + cHeader.transactionId.ToString());
                                     break;
                             }
                         }
 
                         // As with login, missing fields are sent on as default-constructed
                         // objects, never as null.
-                        OnRspSubMarketData(t3, t2, requestId);
+                        OnRspSubMarketData(data, rsp, requestId);
                     }
                     break;
                 case (int)eTransactionId.TRANSACTIONID_RSPUNSUBMARKETDATA:
                     {
-                        FtdContentField t1 = new FtdContentField();
-                        Com.Syvilor.Ftd.Fields.FtdcRspInfoField t2 = new Com.Syvilor.Ftd.Fields.FtdcRspInfoField();
-                        Com.Syvilor.Ftd.Fields.FtdcSpecificInstrumentField t3 = new Com.Syvilor.Ftd.Fields.FtdcSpecificInstrumentField();
+                        FtdContentField field = new FtdContentField();
+                        Com.Syvilor.Ftd.Fields.FtdcRspInfoField rsp = new Com.Syvilor.Ftd.Fields.FtdcRspInfoField();
+                        Com.Syvilor.Ftd.Fields.FtdcSpecificInstrumentField data = new Com.Syvilor.Ftd.Fields.FtdcSpecificInstrumentField();
 
                         for (var i = 0; i < (fields.Count()); ++i)
                         {
-                            t1 = fields[i];
-                            switch (t1.fieldId)
+                            field = fields[i];
+                            switch (field.fieldId)
                             {
                                 case (int)eFieldId.TRADE_FIELDID_NULL:
                                     {
-                                        t2 = Com.Syvilor.Ftd.Fields.FtdcRspInfoField.Parser.ParseFrom(t1.data);
+                                        rsp = Com.Syvilor.Ftd.Fields.FtdcRspInfoField.Parser.ParseFrom(field.data);
                                     }
                                     break;
                                 case (int)eFieldId.TRADE_FIELDID_SPECIFICINSTRUMENTFIELD:
                                     {
-                                        t3 = Com.Syvilor.Ftd.Fields.FtdcSpecificInstrumentField.Parser.ParseFrom(t1.data);
+                                        data = Com.Syvilor.Ftd.Fields.FtdcSpecificInstrumentField.Parser.ParseFrom(field.data);
                                     }
                                     break;
                                 default:
-                                    LOG("Unknown fieldId:" + t1.fieldId.ToString() + ";" + cHeader.transactionId.ToString());
+                                    LOG("Unknown fieldId:" + field.fieldId.ToString() + ";" + cHeader.transactionId.ToString());
                                     break;
                             }
                         }
 
-                        OnRspUnSubMarketData(t3, t2, requestId);
+                        OnRspUnSubMarketData(data, rsp, requestId);
                     }
                     break;
 
