@@ -377,7 +377,7 @@ namespace MarketDll
         public double dAvgPrice;
         public long lVolume;
         public long lVolumeChange;
-        public double dPreCloseProce;
+        public double dPreClosePrice;
         public double dPreSettlementPrice;
 
         public TimeItem()
@@ -395,7 +395,7 @@ namespace MarketDll
             dAvgPrice = item.dAvgPrice;
             lVolume = item.lVolume;
             lVolumeChange = item.lVolumeChange;
-            dPreCloseProce = item.dPreCloseProce;
+            dPreClosePrice = item.dPreClosePrice;
             dPreSettlementPrice = item.dPreSettlementPrice;
         }
     }

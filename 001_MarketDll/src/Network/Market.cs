@@ -216,7 +216,7 @@ namespace MarketDll.Network
                             m_list[i].lVolume = m_list[i - 1].lVolume;
                             m_list[i].state = TimeItem.eState.Adjust;
                             m_list[i].dPrice = m_list[i - 1].dPrice;
-                            m_list[i].dPreCloseProce = m_list[i - 1].dPreCloseProce;
+                            m_list[i].dPreClosePrice = m_list[i - 1].dPreClosePrice;
                             m_list[i].dPreSettlementPrice = m_list[i - 1].dPreSettlementPrice;
                         }
                         m_list[i].lVolumeChange = m_list[i].lVolume - m_list[i - 1].lVolume;
@@ -262,7 +262,7 @@ namespace MarketDll.Network
                             switch(this.m_type)
                             {
                                 case eMarketType.STOCK:
-                                    item.dPrice = value.dPreCloseProce;
+                                    item.dPrice = value.dPreClosePrice;
                                     break;
 
                                 case eMarketType.CTP:
@@ -271,7 +271,7 @@ namespace MarketDll.Network
                             }
                             
                             item.dPreSettlementPrice = value.dPreSettlementPrice;
-                            item.dPreCloseProce = value.dPreCloseProce;
+                            item.dPreClosePrice = value.dPreClosePrice;
                         }
                         else
                         {
@@ -279,7 +279,7 @@ namespace MarketDll.Network
                             item.lVolume = firstvalid.lVolume;
                             item.state = TimeItem.eState.Adjust;
                             item.dPrice = firstvalid.dPrice;
-                            item.dPreCloseProce = firstvalid.dPreCloseProce;
+                            item.dPreClosePrice = firstvalid.dPreClosePrice;
                             item.dPreSettlementPrice = firstvalid.dPreSettlementPrice;
                         }
                     }
