@@ -376,8 +376,8 @@ namespace MarketDll
                     + ToJsString(para.iOrderType.ToString()) + "," + ToJsString(para.sStartTime) + "," + ToJsString(para.sEndTime) + "," + ToJsString(para.iTarget.ToString()) + ","
                     + ToJsString(para.MarketBuyTradingUnit.ToString()) + "," + ToJsString(Convert.ToString(para.MarketSellTradingUnit)) + ","
                     + ToJsString(para.MinMarketOrderBuyVolume.ToString()) + "," + ToJsString(para.MinMarketOrderSellVolume.ToString()) + ","
-                    + ToJsString(Convert.ToString(GCommon.BaseData_GetTimeFrame_Raw(para.sInstrumentID))) + "," + ToJsString(GCommon.BaseData_GetPriceDecimal(para.sInstrumentID).ToString())
-                    + "," + ToJsString(Convert.ToString(GCommon.BaseData_GetProductId(para.sInstrumentID))) + "," + ToJsString(preClosePrice) + ")";
+                    + ToJsString(GCommon.BaseData_GetTimeFrame_Raw(para.sInstrumentID)) + "," + ToJsString(GCommon.BaseData_GetPriceDecimal(para.sInstrumentID).ToString())
+                    + "," + ToJsString(GCommon.BaseData_GetProductId(para.sInstrumentID)) + "," + ToJsString(preClosePrice) + ")";
 
                 ExecuteScript(ref sScript);
             }));
