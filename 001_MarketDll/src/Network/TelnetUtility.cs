@@ -197,7 +197,7 @@ namespace MarketDll.Network
                 {
                     ParseMsg(rcvMsg);
                 }
-                Thread.Sleep(100);
+                Thread.Sleep(ConstValue.TelnetRcvSleepTime);
                 heartSeed++;
             }
             LOG("数据接收结束");
