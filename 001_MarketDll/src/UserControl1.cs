@@ -1170,7 +1170,7 @@ namespace MarketDll
             {
                 //如果切换到不同的模块，进行取消订阅,如果是切换到不同的期权股票，会在切换方法里面退订，不用这里退订。
                 if(module != m_LastModule)
-                    Unscribe_Option(m_OptionLastStock);
+                    Unsubscribe_Option(m_OptionLastStock);
             }
 
 
@@ -1311,14 +1311,14 @@ namespace MarketDll
             LOG("期权切换股票模板:" + stockid);
             // The old stock's options are dropped before the new stock's are subscribed. On the
             // first switch m_OptionLastStock is empty, so this only logs.
-            Unscribe_Option(m_OptionLastStock);
+            Unsubscribe_Option(m_OptionLastStock);
 
             m_OptionLastStock = stockid;
 
             m_telnetutil.Subscribe_M(m_OptionTemplateMap[stockid].ToList());
         }
 
-        private void Unscribe_Option(string stockid)
+        private void Unsubscribe_Option(string stockid)
         {
             // Empty or unknown ids only log; nothing is unsubscribed.
             if (!string.IsNullOrEmpty(stockid) && m_OptionTemplateMap.ContainsKey(stockid))
