@@ -30,7 +30,7 @@ namespace MarketDll
         private stConfig                                    m_Config;
         private ChromiumWebBrowser                          webBrowser1;
         private readonly TelnetUtility                      m_telnetutil = new TelnetUtility();
-        private readonly TelnetUtility                      m_telnetutil3 = new TelnetUtility();
+        private readonly TelnetUtility                      m_telnetutilPortfolio = new TelnetUtility();
         /// <summary>
         /// Shared by all instances; taken only in Triggerfun_M2.
         /// </summary>
@@ -71,12 +71,12 @@ namespace MarketDll
             LOG("初始化开始");
             m_parent = parent;
 
-            // m_telnetutil carries history, M2 and K data; m_telnetutil3 carries only portfolio M2
+            // m_telnetutil carries history, M2 and K data; m_telnetutilPortfolio carries only portfolio M2
             // updates, so subscriptions on one never touch the other. Both take the id argument,
             // because m_ID is not yet assigned.
             m_telnetutil.Init(m_parent.GetMarketServerConfig(), new TriggerPara(0, Triggerfun_M_History, Triggerfun_M2, Triggerfun_K, eTriggerSource.Market),id);
-            m_telnetutil3.Init(m_parent.GetMarketServerConfig(), new TriggerPara(0, null, Triggerfun_M2_Portfolio, null, eTriggerSource.Market), id);
-            LOG("[数据接口" + m_telnetutil3.GetID().ToString()+"]用于自选股");
+            m_telnetutilPortfolio.Init(m_parent.GetMarketServerConfig(), new TriggerPara(0, null, Triggerfun_M2_Portfolio, null, eTriggerSource.Market), id);
+            LOG("[数据接口" + m_telnetutilPortfolio.GetID().ToString()+"]用于自选股");
 
             m_ID = id;
             m_para = para;
@@ -133,7 +133,7 @@ namespace MarketDll
         {
             // Both connections take the same server config.
             m_telnetutil.ModifyConfig(m_parent.GetMarketServerConfig());
-            m_telnetutil3.ModifyConfig(m_parent.GetMarketServerConfig());
+            m_telnetutilPortfolio.ModifyConfig(m_parent.GetMarketServerConfig());
         }
 
         private string GetPrePriceArray()
@@ -716,7 +716,7 @@ namespace MarketDll
                 m_telnetutil.UnSubscribe_M(m_OptionTemplateMap[m_OptionLastStock].ToList());
             m_telnetutil.Exit();
 
-            m_telnetutil3.Exit();
+            m_telnetutilPortfolio.Exit();
             m_OrderMark.Exit(m_ID);
 
             if (null != webBrowser1)
@@ -1219,7 +1219,7 @@ namespace MarketDll
             GCommon.StringToList(syscodelist, ref m_portfolio_list, ',');
             if (m_portfolio_list.Count() > 0)
             {
-                m_telnetutil3.Subscribe_M(m_portfolio_list);
+                m_telnetutilPortfolio.Subscribe_M(m_portfolio_list);
             }
             else
                 LOG("Page_Portfolio_Subscribe Error!");
@@ -1232,7 +1232,7 @@ namespace MarketDll
             GCommon.StringToList(syscodelist, ref m_portfolio_unlist, ',');
             if (m_portfolio_unlist.Count() > 0)
             {
-                m_telnetutil3.UnSubscribe_M(m_portfolio_unlist);
+                m_telnetutilPortfolio.UnSubscribe_M(m_portfolio_unlist);
             }
             else
                 LOG("Page_Portfolio_UnSubscribe Error!");
