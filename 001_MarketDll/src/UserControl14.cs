@@ -105,8 +105,8 @@ namespace MarketDll
             }
             this.BeginInvoke(new EventHandler(delegate (object a, EventArgs b)
             {
-                string url = "Triggerfun_SendMsg('" + System.Web.HttpUtility.JavaScriptStringEncode(msg) + "')";
-                ExecuteScript(ref url);
+                string cmd = "Triggerfun_SendMsg('" + System.Web.HttpUtility.JavaScriptStringEncode(msg) + "')";
+                ExecuteScript(ref cmd);
             }));
         }
         private void ExecuteScript(ref string cmd)
