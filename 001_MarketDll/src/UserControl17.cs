@@ -122,20 +122,20 @@ namespace MarketDll
          if (config.bShowOrderTrade_Stock != m_Config.bShowOrderTrade_Stock)
             this.BeginInvoke(new EventHandler(delegate
             {
-               string g_sCmd_ChangeConfig = "Trigger_ChangeConfig('" + eSysType.eStock.ToString() + "','" + config.bShowOrderTrade_Stock.ToString() + "')";
-               ExecuteScript(ref g_sCmd_ChangeConfig);
+               string cmd = "Trigger_ChangeConfig('" + eSysType.eStock.ToString() + "','" + config.bShowOrderTrade_Stock.ToString() + "')";
+               ExecuteScript(ref cmd);
             }));
          if (config.bShowOrderTrade_Ctp != m_Config.bShowOrderTrade_Ctp)
             this.BeginInvoke(new EventHandler(delegate
             {
-               string g_sCmd_ChangeConfig = "Trigger_ChangeConfig('" + eSysType.eCtp.ToString() + "','" + config.bShowOrderTrade_Ctp.ToString() + "')";
-               ExecuteScript(ref g_sCmd_ChangeConfig);
+               string cmd = "Trigger_ChangeConfig('" + eSysType.eCtp.ToString() + "','" + config.bShowOrderTrade_Ctp.ToString() + "')";
+               ExecuteScript(ref cmd);
             }));
          if (config.bShowOrderTrade_Credit != m_Config.bShowOrderTrade_Credit)
             this.BeginInvoke(new EventHandler(delegate
             {
-               string g_sCmd_ChangeConfig = "Trigger_ChangeConfig('" + eSysType.eCredit.ToString() + "','" + config.bShowOrderTrade_Credit.ToString() + "')";
-               ExecuteScript(ref g_sCmd_ChangeConfig);
+               string cmd = "Trigger_ChangeConfig('" + eSysType.eCredit.ToString() + "','" + config.bShowOrderTrade_Credit.ToString() + "')";
+               ExecuteScript(ref cmd);
             }));
 
          m_Config = config;
@@ -311,8 +311,8 @@ namespace MarketDll
          }
          this.BeginInvoke(new EventHandler(delegate
          {
-            string g_sCmd_SetPara = "Trigger_SetPara('" + JsStr(para.sCombOrderID) + "','" + JsStr(para.sInstrumentID) + "','" + JsStr(para.sInstrumentName) + "','" + JsStr(para.sCustomPara) + "','" + GCommon.BaseData_GetTimeFrame_Raw(para.sInstrumentID) + "','" + GCommon.BaseData_GetPriceDecimal(para.sInstrumentID) + "','" + GCommon.BaseData_GetProductId(para.sInstrumentID) + "','" + JsStr(preClosePrice) + "')";
-            ExecuteScript(ref g_sCmd_SetPara);
+            string cmd = "Trigger_SetPara('" + JsStr(para.sCombOrderID) + "','" + JsStr(para.sInstrumentID) + "','" + JsStr(para.sInstrumentName) + "','" + JsStr(para.sCustomPara) + "','" + GCommon.BaseData_GetTimeFrame_Raw(para.sInstrumentID) + "','" + GCommon.BaseData_GetPriceDecimal(para.sInstrumentID) + "','" + GCommon.BaseData_GetProductId(para.sInstrumentID) + "','" + JsStr(preClosePrice) + "')";
+            ExecuteScript(ref cmd);
          }));
       }
 
@@ -328,8 +328,8 @@ namespace MarketDll
 
          this.BeginInvoke(new EventHandler(delegate
          {
-            string g_sCmd_KLine = "Trigger_K('" + JsStr(data) + "')";
-            ExecuteScript(ref g_sCmd_KLine);
+            string cmd = "Trigger_K('" + JsStr(data) + "')";
+            ExecuteScript(ref cmd);
          }));
       }
 
@@ -351,8 +351,8 @@ namespace MarketDll
 
          this.BeginInvoke(new EventHandler(delegate
          {
-            string g_sCmd = "Triggerfun_ClearData('')";
-            ExecuteScript(ref g_sCmd);
+            string cmd = "Triggerfun_ClearData('')";
+            ExecuteScript(ref cmd);
          }));
       }
 
@@ -363,8 +363,8 @@ namespace MarketDll
 
          this.BeginInvoke(new EventHandler(delegate
          {
-            string g_sCmd_KLine = "Trigger_M_History('" + JsStr(data) + "')";
-            ExecuteScript(ref g_sCmd_KLine);
+            string cmd = "Trigger_M_History('" + JsStr(data) + "')";
+            ExecuteScript(ref cmd);
          }));
       }
 
@@ -374,8 +374,8 @@ namespace MarketDll
             return;
          this.BeginInvoke(new EventHandler(delegate
          {
-            string g_sCmd_KLine = "Trigger_M2('" + JsStr(marketdata) + "')";
-            ExecuteScript(ref g_sCmd_KLine);
+            string cmd = "Trigger_M2('" + JsStr(marketdata) + "')";
+            ExecuteScript(ref cmd);
          }));
       }
 
@@ -386,8 +386,8 @@ namespace MarketDll
 
          this.BeginInvoke(new EventHandler(delegate
          {
-            string g_sCmd_KLine = "Trigger_TradeMark('" + JsStr(syscode) + "','" + JsStr(time) + "','" + JsStr(direction) + "','" + JsStr(price) + "','" + JsStr(volume) + "','" + size + "')";
-            ExecuteScript(ref g_sCmd_KLine);
+            string cmd = "Trigger_TradeMark('" + JsStr(syscode) + "','" + JsStr(time) + "','" + JsStr(direction) + "','" + JsStr(price) + "','" + JsStr(volume) + "','" + size + "')";
+            ExecuteScript(ref cmd);
          }));
       }
       #endregion

@@ -137,8 +137,8 @@ namespace MarketDll
 
          this.Invoke(new EventHandler(delegate
          {
-            string g_sCmd = "Trigger_SendMsg('" + System.Web.HttpUtility.JavaScriptStringEncode(msg) + "')";
-            ExecuteScript(ref g_sCmd);
+            string cmd = "Trigger_SendMsg('" + System.Web.HttpUtility.JavaScriptStringEncode(msg) + "')";
+            ExecuteScript(ref cmd);
          }));
       }
 
