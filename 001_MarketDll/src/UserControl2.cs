@@ -115,12 +115,12 @@ namespace MarketDll
             this.Controls.Add(webBrowser1);
             webBrowser1.Dock = System.Windows.Forms.DockStyle.Fill;
             webBrowser1.LoadingStateChanged += webBrowser1_LoadingStateChanged;
-            BrowserSettings webbrowerset = new BrowserSettings();
+            BrowserSettings browserSettings = new BrowserSettings();
             // These settings let the page, loaded from a file URL, read other local files and make
             // requests to other origins.
-            webbrowerset.FileAccessFromFileUrls = CefSharp.CefState.Enabled;
-            webbrowerset.UniversalAccessFromFileUrls = CefSharp.CefState.Enabled;
-            webBrowser1.BrowserSettings = webbrowerset;
+            browserSettings.FileAccessFromFileUrls = CefSharp.CefState.Enabled;
+            browserSettings.UniversalAccessFromFileUrls = CefSharp.CefState.Enabled;
+            webBrowser1.BrowserSettings = browserSettings;
         }
         public int GetID()
         {

@@ -68,10 +68,10 @@ namespace MarketDll
             webBrowser1.Dock = System.Windows.Forms.DockStyle.Fill;
             webBrowser1.LoadingStateChanged += webBrowser1_LoadingStateChanged;
 
-            BrowserSettings webbrowerset = new BrowserSettings();
-            webbrowerset.FileAccessFromFileUrls = CefSharp.CefState.Enabled;
-            webbrowerset.UniversalAccessFromFileUrls = CefSharp.CefState.Enabled;
-            webBrowser1.BrowserSettings = webbrowerset;
+            BrowserSettings browserSettings = new BrowserSettings();
+            browserSettings.FileAccessFromFileUrls = CefSharp.CefState.Enabled;
+            browserSettings.UniversalAccessFromFileUrls = CefSharp.CefState.Enabled;
+            webBrowser1.BrowserSettings = browserSettings;
 
             //js callback
             BindingOptions bindingoption = new BindingOptions();

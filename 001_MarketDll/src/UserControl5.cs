@@ -119,12 +119,12 @@ namespace MarketDll
             webBrowser1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.Controls.Add(webBrowser1);
             webBrowser1.LoadingStateChanged += webBrowser1_LoadingStateChanged;
-            BrowserSettings webbrowerset = new BrowserSettings();
+            BrowserSettings browserSettings = new BrowserSettings();
             // These settings allow the file-URL page to read other local files and reach other
             // origins.
-            webbrowerset.FileAccessFromFileUrls = CefSharp.CefState.Enabled;
-            webbrowerset.UniversalAccessFromFileUrls = CefSharp.CefState.Enabled;
-            webBrowser1.BrowserSettings = webbrowerset;
+            browserSettings.FileAccessFromFileUrls = CefSharp.CefState.Enabled;
+            browserSettings.UniversalAccessFromFileUrls = CefSharp.CefState.Enabled;
+            webBrowser1.BrowserSettings = browserSettings;
         }
         public int GetID()
         {
