@@ -154,10 +154,8 @@ namespace MarketDll.Network
             //去除扩展头部
             if (ftdHeader.exHeaderLength > 0 && buff.Count() >= ftdHeader.exHeaderLength)
             {
-                // The extension header is copied out but not read. Only its removal from the front
-                // of buff matters, so that buff then begins at the content header.
-                byte[] pExHeader = new byte[ftdHeader.exHeaderLength];
-                Array.Copy(buff.ToArray(), pExHeader, ftdHeader.exHeaderLength);
+                // The extension header is removed from the front of buff, so that buff then begins
+                // at the content header.
                 buff.RemoveRange(0, ftdHeader.exHeaderLength);
             }
 
